@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class BrandingModule : ScriptableObject {
+
+  public virtual void ApplyBrand()
+  {
+
+  }
+}

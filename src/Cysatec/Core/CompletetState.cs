@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Cysatec.Core {
+    public class CompletetState : MainBaseState {
+        public CompletetState() {
+
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class GameMissionBriefingState : MonoBehaviour
+{
+    void Start()
+    {
+    }
+
+    void Update()
+    {
+    }
+}

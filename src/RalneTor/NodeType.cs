@@ -1,0 +1,4 @@
+namespace RalneTor
+{
+    public enum NodeType{NULL, LIST, DICTIONARY, EMPTY_DICTIONARY, EMPTY_LIST, VALUE, NUMBER, TEXT, BOOL}
+}

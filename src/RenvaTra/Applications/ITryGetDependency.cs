@@ -1,0 +1,9 @@
+using RenvaTra.DependencyInjection;
+
+namespace RenvaTra.Applications
+{
+	public interface ITryGetDependency
+	{
+		bool TryGetDependency<TDependency> (out TDependency dependency);
+	}
+}

@@ -1,0 +1,7 @@
+namespace RenvaTra.Applications
+{
+	public enum LoadOperationMessage
+	{
+		DO_PRELOAD_STATE
+	}
+}

@@ -1,0 +1,7 @@
+namespace RenvaTra.ChainReactions
+{
+	public interface IChainReactionTimeEvent : IChainReactionEvent
+	{
+		ChainReaction chainReaction{set;get;}
+	}
+}

@@ -1,0 +1,7 @@
+namespace RenvaTra.ChainReactions
+{
+	public interface ITimeProvider
+	{
+		float Now();
+	}
+}

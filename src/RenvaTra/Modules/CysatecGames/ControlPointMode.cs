@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace RenvaTra.Modules.CysatecGames
+{
+	public enum ControlPointMode
+	{
+		Free,
+		Aligned,
+		Mirrored
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public enum SplineWalkerMode {
+	Once,
+	Loop,
+	PingPong
+}
