@@ -1,0 +1,10 @@
+namespace RenvaTra.Modules.CysatecGames
+{
+	public enum EInputMode
+	{
+		BOTH,
+		VERTICAL,
+		HORIZONTAL,
+		DISABLED
+	}
+}
