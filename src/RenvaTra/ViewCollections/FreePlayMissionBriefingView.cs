@@ -4,7 +4,7 @@ namespace RenvaTra.ViewCollections
 	using UnityEngine;
 	using UnityEngine.UI;
 	using UnityEngine.Events;
-	using Cysatec.Core.MissionBriefingState;
+	using static Cysatec.Core.MissionBriefingState;
 	using Cysatec.Core.SaveSystem;
 	using Cysatec.Core.Unlockables;
 

@@ -3,7 +3,7 @@ namespace RenvaTra.ViewCollections
 	using RenvaTra.InCommon;
 	using RenvaTra.AnimatorStateMachines;
 	using RenvaTra.StoryTellers;
-	using RenvaTra.Modules.CysatecGames.MissionRoot;
+	using static RenvaTra.Modules.CysatecGames.MissionRoot;
 	using UnityEngine;
 	using UnityEngine.UI;
 

@@ -1,5 +1,5 @@
 using Cysatec.Core;
-using Cysatec.Core.MissionBriefingState;
+using static Cysatec.Core.MissionBriefingState;
 using Cysatec.Core.SaveSystem;
 using Cysatec.Core.Unlockables;
 using RenvaTra.InCommon;

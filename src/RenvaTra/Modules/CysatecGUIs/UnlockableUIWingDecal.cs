@@ -1,0 +1,9 @@
+using Cysatec.Core.SaveSystem;
+using Cysatec.Core.Unlockables;
+
+namespace RenvaTra.Modules.CysatecGUIs
+{
+    public class UnlockableUIWingDecal : UnlockableUIBase<EquippableData, WingDecalDefinition>
+    {
+    }
+}
