@@ -23,7 +23,8 @@ namespace RenvaTra.Modules.CysatecGames
         Stealth,
         Tutorial,
         FreePlay,
-        None
+        None,
+        Waypoint
     }
 
     /// <summary>
