@@ -11,7 +11,7 @@ namespace Cysatec.Core {
             yield return base.PreloadRoutine();
         }
         public override void Begin() {
-            if (Application.isEditor && Input.anyKey) {
+            if (UnityEngine.Application.isEditor && Input.anyKey) {
                 ChangeState(new TestState());
             }
             else {

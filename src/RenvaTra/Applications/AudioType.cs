@@ -1,0 +1,8 @@
+namespace RenvaTra.Applications
+{
+	public enum AudioType
+	{
+		Music,
+		SFX
+	}
+}

@@ -1,0 +1,4 @@
+namespace RenvaTra.Audio
+{
+	// Imported by LevelInfo.cs: the namespace only has to exist, nothing in it is used by name.
+}

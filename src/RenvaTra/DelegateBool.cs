@@ -1,0 +1,4 @@
+namespace RenvaTra
+{
+	public delegate void DelegateBool(bool b);
+}

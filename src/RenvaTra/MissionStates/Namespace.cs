@@ -1,0 +1,4 @@
+namespace RenvaTra.MissionStates
+{
+	// Imported by HUDView.cs and LevelUpView.cs: the namespace only has to exist, nothing in it is used by name.
+}

@@ -1,0 +1,10 @@
+namespace RenvaTra.ProgrammableResource
+{
+	/// <summary>
+	/// A resource that brings its own inspector hook.
+	/// </summary>
+	public interface IProgrammableResource
+	{
+		void DrawCustomEditor();
+	}
+}
