@@ -1,0 +1,75 @@
+// Stand-in for Unity's UnityEngine.Application; RunFrame and SetPaused are the host's (not Unity's).
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+    public static class Application
+    {
+        private static bool s_QuitRequested;
+
+        public static bool isPlaying
+        {
+            get { return true; }
+        }
+
+        public static bool isEditor
+        {
+            get { return false; }
+        }
+
+        public static string dataPath
+        {
+            get { return Path.Combine(AppContext.BaseDirectory, "Assets"); }
+        }
+
+        // The folder of PlayerPrefs.json ($UNITY_PLAYERPREFS_DIR, else ~/.config/unity3d/Cysatec), as on Linux players.
+        public static string persistentDataPath
+        {
+            get { return PlayerPrefs.Folder(); }
+        }
+
+        public static void OpenURL(string url)
+        {
+            Console.Error.WriteLine("[Application.OpenURL] " + url);
+        }
+
+        // Not Unity's: the host runs one frame (scenes pending, Time, Start, FixedUpdate steps, Update,
+        // coroutines, LateUpdate, deferred Destroy).
+        public static void RunFrame(float unscaledDeltaTime)
+        {
+            Lifecycle.RunFrame(unscaledDeltaTime);
+            if (s_QuitRequested)
+            {
+                s_QuitRequested = false;
+                QuitNow();
+            }
+        }
+
+        // Not Unity's: the host sends OnApplicationPause(paused) to every script.
+        public static void SetPaused(bool paused)
+        {
+            Lifecycle.SendPause(paused);
+        }
+
+        // Ends the program run: OnApplicationQuit, every object and scene destroyed, Time reset, cached resources
+        // and PlayerPrefs' in-memory copy dropped (its file stays). Called during a frame, it happens at its end.
+        public static void Quit()
+        {
+            if (Lifecycle.s_InFrame)
+                s_QuitRequested = true;
+            else
+                QuitNow();
+        }
+
+        private static void QuitNow()
+        {
+            Lifecycle.QuitAll();
+            SceneManagement.SceneManager.ResetAll();
+            Resources.ClearCache();
+            Time.Reset();
+            Input.Reset();
+            PlayerPrefs.DropCache();
+        }
+    }
+}

@@ -1,0 +1,128 @@
+// Stand-in for Unity's UnityEngine.Component: a part of a GameObject, with the GetComponent family.
+using System;
+
+namespace UnityEngine
+{
+    public class Component : Object
+    {
+        // Not Unity's: the owner, set when the component is added.
+        internal GameObject m_GameObject;
+
+        public GameObject gameObject
+        {
+            get { return m_GameObject; }
+        }
+
+        public Transform transform
+        {
+            get { return m_GameObject != null ? m_GameObject.transform : null; }
+        }
+
+        public string tag
+        {
+            get { return m_GameObject.tag; }
+            set { m_GameObject.tag = value; }
+        }
+
+        internal override string GetNameInternal()
+        {
+            return m_GameObject != null ? m_GameObject.name : "";
+        }
+
+        internal override void SetNameInternal(string value)
+        {
+            if (m_GameObject != null)
+                m_GameObject.name = value;
+        }
+
+        public bool CompareTag(string tag)
+        {
+            return m_GameObject.CompareTag(tag);
+        }
+
+        public T GetComponent<T>()
+        {
+            return m_GameObject.GetComponent<T>();
+        }
+
+        public Component GetComponent(Type type)
+        {
+            return m_GameObject.GetComponent(type);
+        }
+
+        public T[] GetComponents<T>()
+        {
+            return m_GameObject.GetComponents<T>();
+        }
+
+        public Component[] GetComponents(Type type)
+        {
+            return m_GameObject.GetComponents(type);
+        }
+
+        public T GetComponentInChildren<T>()
+        {
+            return m_GameObject.GetComponentInChildren<T>(false);
+        }
+
+        public T GetComponentInChildren<T>(bool includeInactive)
+        {
+            return m_GameObject.GetComponentInChildren<T>(includeInactive);
+        }
+
+        public Component GetComponentInChildren(Type type)
+        {
+            return m_GameObject.GetComponentInChildren(type, false);
+        }
+
+        public Component GetComponentInChildren(Type type, bool includeInactive)
+        {
+            return m_GameObject.GetComponentInChildren(type, includeInactive);
+        }
+
+        public T[] GetComponentsInChildren<T>()
+        {
+            return m_GameObject.GetComponentsInChildren<T>(false);
+        }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        {
+            return m_GameObject.GetComponentsInChildren<T>(includeInactive);
+        }
+
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive)
+        {
+            return m_GameObject.GetComponentsInChildren(type, includeInactive);
+        }
+
+        public T GetComponentInParent<T>()
+        {
+            return m_GameObject.GetComponentInParent<T>();
+        }
+
+        public Component GetComponentInParent(Type type)
+        {
+            return m_GameObject.GetComponentInParent(type);
+        }
+
+        public T[] GetComponentsInParent<T>(bool includeInactive)
+        {
+            return m_GameObject.GetComponentsInParent<T>(includeInactive);
+        }
+
+        public void SendMessage(string methodName)
+        {
+            m_GameObject.SendMessage(methodName);
+        }
+
+        public void SendMessage(string methodName, object value)
+        {
+            m_GameObject.SendMessage(methodName, value);
+        }
+
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        {
+            m_GameObject.SendMessage(methodName, value, options);
+        }
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for Unity's UnityEngine.ExecuteInEditMode (editor only).
+using System;
+
+namespace UnityEngine
+{
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ExecuteInEditMode : Attribute
+    {
+    }
+}

@@ -1,0 +1,20 @@
+// Stand-in for Unity's UnityEngine.ScriptableObject: data assets.
+using System;
+
+namespace UnityEngine
+{
+    public class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject
+        {
+            return (T)CreateInstance(typeof(T));
+        }
+
+        public static ScriptableObject CreateInstance(Type type)
+        {
+            ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
+            Messages.SendScriptableObjectCreated(so);
+            return so;
+        }
+    }
+}
