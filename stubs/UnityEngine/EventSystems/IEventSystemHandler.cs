@@ -1,0 +1,7 @@
+// Stand-in for Unity's UnityEngine.EventSystems.IEventSystemHandler (marker of event handlers).
+namespace UnityEngine.EventSystems
+{
+    public interface IEventSystemHandler
+    {
+    }
+}

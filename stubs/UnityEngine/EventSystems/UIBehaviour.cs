@@ -1,0 +1,16 @@
+// Stand-in for Unity's UnityEngine.EventSystems.UIBehaviour (base of the UI components).
+namespace UnityEngine.EventSystems
+{
+    public abstract class UIBehaviour : MonoBehaviour
+    {
+        public virtual bool IsActive()
+        {
+            return isActiveAndEnabled;
+        }
+
+        public bool IsDestroyed()
+        {
+            return this == null;
+        }
+    }
+}

@@ -1,0 +1,81 @@
+// Stand-in for Unity's UnityEngine.RenderTexture: keeps its settings and created state; nothing is rendered into it.
+namespace UnityEngine
+{
+    public class RenderTexture : Texture
+    {
+        private int m_Depth;
+        private RenderTextureFormat m_Format;
+        private int m_AntiAliasing = 1;
+        private bool m_AutoGenerateMips = true;
+        private bool m_UseMipMap;
+        private bool m_Created;
+
+        // Not Unity's: a blank placeholder for a render texture named in a scene or resource file.
+        private RenderTexture()
+        {
+        }
+
+        public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
+        {
+            this.width = width;
+            this.height = height;
+            m_Depth = depth;
+            m_Format = format;
+        }
+
+        public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default)
+        {
+        }
+
+        public int depth
+        {
+            get { return m_Depth; }
+            set { m_Depth = value; }
+        }
+
+        public RenderTextureFormat format
+        {
+            get { return m_Format; }
+            set { m_Format = value; }
+        }
+
+        public int antiAliasing
+        {
+            get { return m_AntiAliasing; }
+            set { m_AntiAliasing = value; }
+        }
+
+        public bool autoGenerateMips
+        {
+            get { return m_AutoGenerateMips; }
+            set { m_AutoGenerateMips = value; }
+        }
+
+        public bool useMipMap
+        {
+            get { return m_UseMipMap; }
+            set { m_UseMipMap = value; }
+        }
+
+        public bool Create()
+        {
+            m_Created = true;
+            return true;
+        }
+
+        public void Release()
+        {
+            m_Created = false;
+        }
+
+        public bool IsCreated()
+        {
+            return m_Created;
+        }
+
+        // Nothing is rendered, so there are no contents to discard; the texture stays created.
+        public void DiscardContents()
+        {
+        }
+    }
+}

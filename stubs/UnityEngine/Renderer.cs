@@ -1,0 +1,97 @@
+// Stand-in for Unity's UnityEngine.Renderer: keeps enabled, materials and probe settings; draws nothing.
+using UnityEngine.Rendering;
+
+namespace UnityEngine
+{
+    public class Renderer : Component
+    {
+        [SerializeField]
+        private bool m_Enabled = true;
+        [SerializeField]
+        private Material[] m_Materials = new Material[0];
+        [SerializeField]
+        private bool m_UseLightProbes = true;
+        [SerializeField]
+        private ReflectionProbeUsage m_ReflectionProbeUsage = ReflectionProbeUsage.BlendProbes;
+
+        // Materials made for this renderer by `material`/`materials` (as Unity's "(Instance)" copies).
+        private bool m_Instanced;
+
+        public bool enabled
+        {
+            get { return m_Enabled; }
+            set { m_Enabled = value; }
+        }
+
+        public Material sharedMaterial
+        {
+            get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
+            set
+            {
+                if (m_Materials.Length == 0)
+                    m_Materials = new Material[1];
+                m_Materials[0] = value;
+                m_Instanced = false;
+            }
+        }
+
+        public Material[] sharedMaterials
+        {
+            get { return (Material[])m_Materials.Clone(); }
+            set
+            {
+                m_Materials = value != null ? (Material[])value.Clone() : new Material[0];
+                m_Instanced = false;
+            }
+        }
+
+        // As Unity: the first use copies the shared materials into this renderer's own instances.
+        public Material material
+        {
+            get
+            {
+                Instance();
+                return m_Materials.Length > 0 ? m_Materials[0] : null;
+            }
+            set { sharedMaterial = value; }
+        }
+
+        public Material[] materials
+        {
+            get
+            {
+                Instance();
+                return (Material[])m_Materials.Clone();
+            }
+            set { sharedMaterials = value; }
+        }
+
+        public bool useLightProbes
+        {
+            get { return m_UseLightProbes; }
+            set { m_UseLightProbes = value; }
+        }
+
+        public ReflectionProbeUsage reflectionProbeUsage
+        {
+            get { return m_ReflectionProbeUsage; }
+            set { m_ReflectionProbeUsage = value; }
+        }
+
+        private void Instance()
+        {
+            if (m_Instanced)
+                return;
+            if (m_Materials.Length == 0)
+                m_Materials = new Material[1];
+            for (int i = 0; i < m_Materials.Length; i++)
+            {
+                Material source = m_Materials[i];
+                Material copy = source != null ? new Material(source) : new Material();
+                copy.name = (source != null ? source.name : "Default-Material") + " (Instance)";
+                m_Materials[i] = copy;
+            }
+            m_Instanced = true;
+        }
+    }
+}

@@ -1,0 +1,15 @@
+// Stand-in for Unity's UnityEngine.UI.RawImage: keeps its texture; nothing is drawn.
+namespace UnityEngine.UI
+{
+    public class RawImage : MaskableGraphic
+    {
+        [SerializeField]
+        private Texture m_Texture;
+
+        public Texture texture
+        {
+            get { return m_Texture; }
+            set { m_Texture = value; }
+        }
+    }
+}
