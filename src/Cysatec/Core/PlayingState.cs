@@ -98,6 +98,7 @@ namespace Cysatec.Core
 			}
 			
 
+			gameModule.root.currentMission.ResetNotifications(); // a Retry begins a new PlayingState on the same mission
 			gameModule.root.currentMission.onMissionCompleted += OnMissionCompleted;
 			gameModule.root.currentMission.onMissionFailed += OnMissionFailed;
 			gameModule.root.currentMission.sendGameMessageDelegate += OnGameMessage;
