@@ -238,6 +238,11 @@ namespace UnityEngine.SceneManagement
             {
                 roots = SceneFile.Build(file);
             }
+            catch
+            {
+                Unload(data);
+                throw;
+            }
             finally
             {
                 s_Loading = outer;
