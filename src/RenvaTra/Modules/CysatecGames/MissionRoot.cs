@@ -141,6 +141,7 @@ namespace RenvaTra.Modules.CysatecGames
 			PrepareCheckpoints();
 		}
 
+		// The checkpoints go with the scene (SceneRoot disposes its entities); the chain lets go of them.
 		protected override void OnDisposeSceneRoot()
 		{
 			activeCheckpoint = null;
@@ -150,11 +151,9 @@ namespace RenvaTra.Modules.CysatecGames
 				{
 					missionCheckpoints[i].onHit = null;
 					missionCheckpoints[i].onDespawn = null;
-					missionCheckpoints[i].Dispose();
 				}
 			}
-			missionCheckpoints.Clear();
-			createdCheckpoints.Clear();
+			pulses.Clear();
 		}
 
 		#endregion
