@@ -2,6 +2,7 @@
 // Destroy at frame end, and the frame loop behind Application.RunFrame.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -335,8 +336,9 @@ namespace UnityEngine
                 {
                     foreach (MonoBehaviour mb in s_Behaviours.ToArray())
                     {
-                        if (mb.m_Started && CanRun(mb))
-                            Messages.Invoke(mb, Messages.Table(mb).FixedUpdate);
+                        MethodInfo m = Messages.Table(mb).FixedUpdate;
+                        if (m != null && mb.m_Started && CanRun(mb))
+                            Messages.Invoke(mb, m);
                     }
                     Physics.StepTriggers();
                 }
@@ -344,16 +346,18 @@ namespace UnityEngine
 
                 foreach (MonoBehaviour mb in s_Behaviours.ToArray())
                 {
-                    if (mb.m_Started && CanRun(mb))
-                        Messages.Invoke(mb, Messages.Table(mb).Update);
+                    MethodInfo m = Messages.Table(mb).Update;
+                    if (m != null && mb.m_Started && CanRun(mb))
+                        Messages.Invoke(mb, m);
                 }
 
                 CoroutineScheduler.Tick();
 
                 foreach (MonoBehaviour mb in s_Behaviours.ToArray())
                 {
-                    if (mb.m_Started && CanRun(mb))
-                        Messages.Invoke(mb, Messages.Table(mb).LateUpdate);
+                    MethodInfo m = Messages.Table(mb).LateUpdate;
+                    if (m != null && mb.m_Started && CanRun(mb))
+                        Messages.Invoke(mb, m);
                 }
 
                 ProcessPendingDestroys();
