@@ -1,4 +1,5 @@
 // Stand-in for Unity's UnityEngine.Renderer: keeps enabled, materials and probe settings; draws nothing.
+using System;
 using UnityEngine.Rendering;
 
 namespace UnityEngine
@@ -14,7 +15,9 @@ namespace UnityEngine
         [SerializeField]
         private ReflectionProbeUsage m_ReflectionProbeUsage = ReflectionProbeUsage.BlendProbes;
 
-        // Materials made for this renderer by `material`/`materials` (as Unity's "(Instance)" copies).
+        // Whether m_Materials are this renderer's own "(Instance)" copies, made by `material`/`materials`; a copy
+        // made by Instantiate does not own them and makes its own on first use (as Unity).
+        [NonSerialized]
         private bool m_Instanced;
 
         public bool enabled
@@ -53,7 +56,11 @@ namespace UnityEngine
                 Instance();
                 return m_Materials.Length > 0 ? m_Materials[0] : null;
             }
-            set { sharedMaterial = value; }
+            set
+            {
+                sharedMaterial = value;
+                m_Instanced = m_Materials.Length == 1;
+            }
         }
 
         public Material[] materials
@@ -82,15 +89,15 @@ namespace UnityEngine
         {
             if (m_Instanced)
                 return;
-            if (m_Materials.Length == 0)
-                m_Materials = new Material[1];
-            for (int i = 0; i < m_Materials.Length; i++)
+            Material[] own = new Material[Math.Max(1, m_Materials.Length)];
+            for (int i = 0; i < own.Length; i++)
             {
-                Material source = m_Materials[i];
+                Material source = i < m_Materials.Length ? m_Materials[i] : null;
                 Material copy = source != null ? new Material(source) : new Material();
                 copy.name = (source != null ? source.name : "Default-Material") + " (Instance)";
-                m_Materials[i] = copy;
+                own[i] = copy;
             }
+            m_Materials = own;
             m_Instanced = true;
         }
     }
