@@ -1,15 +1,7 @@
-// Stand-in for Unity's UnityEngine.UI.MaskableGraphic (a Graphic a mask can clip); nothing is drawn.
+// Stand-in for Unity's UnityEngine.UI.MaskableGraphic (a Graphic a mask can clip); nothing is drawn or clipped.
 namespace UnityEngine.UI
 {
     public abstract class MaskableGraphic : Graphic
     {
-        [SerializeField]
-        private bool m_Maskable = true;
-
-        public bool maskable
-        {
-            get { return m_Maskable; }
-            set { m_Maskable = value; }
-        }
     }
 }
