@@ -59,6 +59,19 @@ namespace UnityEngine
             c.m_Stack.Clear();
         }
 
+        // A coroutine that waited on one that has just ended goes on at once, as in Unity.
+        private static void ResumeWaiters(Coroutine done)
+        {
+            foreach (Coroutine c in s_Running.ToArray())
+            {
+                if (c.m_WaitFor == done && !c.m_Done && OwnerAlive(c))
+                {
+                    c.m_WaitFor = null;
+                    Step(c);
+                }
+            }
+        }
+
         private static bool OwnerAlive(Coroutine c)
         {
             MonoBehaviour o = c.m_Owner;
@@ -118,6 +131,7 @@ namespace UnityEngine
                 if (c.m_Stack.Count == 0)
                 {
                     Finish(c);
+                    ResumeWaiters(c);
                     return;
                 }
                 IEnumerator top = c.m_Stack.Peek();

@@ -33,11 +33,11 @@ namespace UnityEngine
             object result;
             try
             {
-                result = method.Invoke(target, args);
+                result = method.Invoke(target, BindingFlags.DoNotWrapExceptions, null, args, null);
             }
-            catch (TargetInvocationException e)
+            catch (Exception e)
             {
-                Debug.LogException(e.InnerException ?? e, target);
+                Debug.LogException(e, target);
                 return;
             }
             IEnumerator routine = result as IEnumerator;
