@@ -1,5 +1,4 @@
-// Not Unity's: runs coroutines: null = next frame, WaitForSeconds on scaled time, a yielded IEnumerator or Coroutine
-// runs to its end first; a coroutine stops when its object is destroyed or deactivated.
+// Stand-in for Unity's engine internals (not a Unity type): the coroutine scheduler (null, WaitForSeconds, nested routines).
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -113,6 +113,7 @@ namespace UnityEngine
             return m_Components;
         }
 
+        // Not Unity's: plumbing for Instantiate and AddComponent<RectTransform>().
         internal void SetActiveSelfSilently(bool value)
         {
             m_ActiveSelf = value;

@@ -1,5 +1,4 @@
-// Not Unity's: the engine side of the object model: components added, activation, Awake/OnEnable/OnDisable,
-// Destroy at frame end, and the frame loop behind Application.RunFrame.
+// Stand-in for Unity's engine internals (not a Unity type): AddComponent, activation, Awake/OnEnable/OnDisable, Destroy, the frame loop.
 using System;
 using System.Collections.Generic;
 using System.Reflection;

@@ -1,4 +1,4 @@
-// Not Unity's: the Unity message methods one script type declares (found by reflection, any access, on base classes too).
+// Stand-in for Unity's engine internals (not a Unity type): the message methods a script type declares, any access, base classes too.
 using System;
 using System.Collections.Generic;
 using System.Reflection;

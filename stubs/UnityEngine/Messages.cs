@@ -1,4 +1,4 @@
-// Not Unity's: sends Unity messages (Awake, Start, Update, ...) to scripts, logging what they throw as Unity does.
+// Stand-in for Unity's engine internals (not a Unity type): sends messages (Awake, Start, ...) to scripts and logs what they throw.
 using System;
 using System.Collections;
 using System.Reflection;

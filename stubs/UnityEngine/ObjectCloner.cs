@@ -1,5 +1,4 @@
-// Not Unity's: what Object.Instantiate does: a deep copy of a GameObject hierarchy (serialized fields copied by
-// reflection, references inside the copied hierarchy pointing into the copy) or a shallow copy of other objects.
+// Stand-in for Unity's engine internals (not a Unity type): Instantiate's deep copy of a hierarchy, references remapped into the copy.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
-// Stand-in for Unity's UnityEngine.PlayerPrefs: one JSON file, PlayerPrefs.json, in $UNITY_PLAYERPREFS_DIR
-// (default ~/.config/unity3d/Cysatec), read when first used and written on every change and on Save.
+// Stand-in for Unity's UnityEngine.PlayerPrefs: one JSON file, $UNITY_PLAYERPREFS_DIR/PlayerPrefs.json, written on every change.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -8,6 +7,8 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
+    // The folder is $UNITY_PLAYERPREFS_DIR, else ~/.config/unity3d/Cysatec; the file is read when first used after the
+    // start or Application.Quit (which drops the in-memory copy).
     public static class PlayerPrefs
     {
         private const string FileName = "PlayerPrefs.json";

@@ -3,6 +3,7 @@ namespace UnityEngine
 {
     public class RectTransform : Transform
     {
+        // Not Unity's: the stored values (no layout is computed).
         internal Vector2 m_SizeDelta = new Vector2(100f, 100f);
         internal Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
         internal Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);

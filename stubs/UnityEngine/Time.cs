@@ -3,6 +3,7 @@ namespace UnityEngine
 {
     public static class Time
     {
+        // Not Unity's: the clock's state, advanced by Application.RunFrame.
         private static float s_Time;
         private static float s_DeltaTime;
         private static float s_UnscaledTime;

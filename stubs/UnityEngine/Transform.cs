@@ -6,6 +6,7 @@ namespace UnityEngine
 {
     public class Transform : Component, IEnumerable
     {
+        // Not Unity's: the stored local pose and the hierarchy links.
         internal Vector3 m_LocalPosition = Vector3.zero;
         internal Quaternion m_LocalRotation = Quaternion.identity;
         internal Vector3 m_LocalScale = Vector3.one;
