@@ -146,10 +146,14 @@ namespace Example
 			if (names != shownNames)
 			{
 				shownNames = names;
-				Print(views);
+				if (views.Count > 0)
+				{
+					Print(views);
+				}
 			}
 		}
 
+		// After a command: the screens, unless just printed as they are.
 		private static void PrintScreens()
 		{
 			List<View> views = OpenViews();
@@ -163,7 +167,7 @@ namespace Example
 		private static void Print(List<View> views)
 		{
 			shownListing = Listing(views);
-			Console.Write(shownListing);
+			Console.Write("[" + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + "s] " + shownListing);
 		}
 
 		private static string Names(List<View> views)
@@ -179,7 +183,7 @@ namespace Example
 		private static string Listing(List<View> views)
 		{
 			StringBuilder text = new StringBuilder();
-			text.Append("[").Append(Time.time.ToString("0.00", CultureInfo.InvariantCulture)).Append("s] screens:");
+			text.Append("screens:");
 			if (views.Count == 0)
 			{
 				text.Append(" none");
@@ -194,6 +198,15 @@ namespace Example
 					{
 						text.Append("    ").Append(label.name).Append(": ").AppendLine(label.text.Replace("\n", " / "));
 					}
+				}
+				foreach (Toggle toggle in view.GetComponentsInChildren<Toggle>(false))
+				{
+					text.Append("    ").Append(toggle.name).Append(": ").AppendLine(toggle.isOn ? "on" : "off");
+				}
+				foreach (Slider slider in view.GetComponentsInChildren<Slider>(false))
+				{
+					text.Append("    ").Append(slider.transform.parent.name).Append(": ")
+						.AppendLine(slider.value.ToString("0.##", CultureInfo.InvariantCulture));
 				}
 			}
 			return text.ToString();
@@ -227,8 +240,8 @@ namespace Example
 			return roots;
 		}
 
-		// The first active object of that name (or path end, "Parent/Child") holding a component of type T.
-		private static T Find<T>(string name) where T : class
+		// The first active object of that name (or path end, "Parent/Child").
+		private static Transform Find(string name)
 		{
 			foreach (GameObject root in Roots())
 			{
@@ -236,11 +249,7 @@ namespace Example
 				{
 					if (Named(t, name))
 					{
-						T found = t.GetComponent(typeof(T)) as T;
-						if (found != null)
-						{
-							return found;
-						}
+						return t;
 					}
 				}
 			}
@@ -314,7 +323,7 @@ namespace Example
 
 		private static bool Slide(string name, float value)
 		{
-			Transform holder = Find<Transform>(name);
+			Transform holder = Find(name);
 			Slider slider = holder == null ? null : holder.GetComponentInChildren<Slider>(false);
 			if (slider == null || !slider.IsInteractable())
 			{
