@@ -89,9 +89,17 @@ namespace UnityEngine
             Console.Error.WriteLine("Exception: " + text + where);
             if (exception != null && exception.StackTrace != null)
             {
-                string[] lines = exception.StackTrace.Split('\n');
-                for (int i = 0; i < lines.Length && i < 6; i++)
-                    Console.Error.WriteLine(lines[i].TrimEnd());
+                int shown = 0;
+                foreach (string line in exception.StackTrace.Split('\n'))
+                {
+                    // The script's frames only: the reflection that sent the message is the engine's.
+                    if (line.Contains("UnityEngine.Messages.") || shown == 6)
+                        break;
+                    if (line.Contains("System.Reflection.") || line.Contains("InvokeStub_"))
+                        continue;
+                    Console.Error.WriteLine(line.TrimEnd());
+                    shown++;
+                }
             }
         }
 
