@@ -18,6 +18,7 @@ namespace RenvaTra.AnimatorStateMachines
 		private Animator animator;
 		private string pendingTag;
 		private Action pendingCallback;
+		private int framesWithoutState;
 
 		protected override void OnValidation(OperationResultHandler pHandler)
 		{
@@ -27,7 +28,7 @@ namespace RenvaTra.AnimatorStateMachines
 		public bool HasStateTag(string pTag)
 		{
 			FindAnimator();
-			if (animator == null || animator.runtimeAnimatorController == null || string.IsNullOrEmpty(pTag))
+			if (animator == null || string.IsNullOrEmpty(pTag))
 			{
 				return false;
 			}
@@ -40,7 +41,7 @@ namespace RenvaTra.AnimatorStateMachines
 		/// </summary>
 		public void ChangeState(string pTag, Action pOnComplete = null)
 		{
-			if (!HasStateTag(pTag))
+			if (!CanPlay(pTag))
 			{
 				pendingTag = null;
 				pendingCallback = null;
@@ -59,6 +60,7 @@ namespace RenvaTra.AnimatorStateMachines
 
 			pendingTag = pTag;
 			pendingCallback = pOnComplete;
+			framesWithoutState = 0;
 			animator.SetTrigger(pTag);
 		}
 
@@ -89,6 +91,17 @@ namespace RenvaTra.AnimatorStateMachines
 			}
 		}
 
+		// The tag must lead somewhere, and the Animator must be playing and in some state:
+		// an Animator without states (as the stand-in's) completes at once.
+		private bool CanPlay(string pTag)
+		{
+			if (!HasStateTag(pTag) || !animator.isActiveAndEnabled)
+			{
+				return false;
+			}
+			return !animator.isInitialized || animator.GetCurrentAnimatorStateInfo(LAYER).shortNameHash != 0;
+		}
+
 		private void Update()
 		{
 			if (pendingTag == null)
@@ -104,14 +117,23 @@ namespace RenvaTra.AnimatorStateMachines
 
 			if (animator.IsInTransition(LAYER))
 			{
+				framesWithoutState = 0;
 				return;
 			}
 
 			AnimatorStateInfo info = animator.GetCurrentAnimatorStateInfo(LAYER);
 			if (!info.IsTag(pendingTag))
 			{
+				// the trigger has had two Animator updates and led to no state with this tag
+				framesWithoutState++;
+				if (framesWithoutState > 2)
+				{
+					Complete();
+				}
 				return;
 			}
+			framesWithoutState = 0;
+
 			if (info.normalizedTime >= 1f)
 			{
 				Complete();

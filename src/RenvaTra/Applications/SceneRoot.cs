@@ -22,9 +22,18 @@ namespace RenvaTra.Applications
 			PVMonoBehaviour[] behaviours = GetComponentsInChildren<PVMonoBehaviour>(true);
 			for (int i = 0; i < behaviours.Length; i++)
 			{
-				if (behaviours[i] != this)
+				if (behaviours[i] == this)
+				{
+					continue;
+				}
+				// as with Awake, one element that throws doesn't keep the others from being validated
+				try
 				{
 					behaviours[i].Validate(pHandler);
+				}
+				catch (Exception e)
+				{
+					Debug.LogException(e, behaviours[i]);
 				}
 			}
 
