@@ -1,0 +1,71 @@
+using System.Collections.Generic;
+using System.Linq;
+using Cysatec.Core.SaveSystem;
+using Cysatec.Core.Unlockables;
+using RenvaTra.Globalization;
+using RenvaTra.Modules.CysatecGames;
+using RenvaTra.StoryTellers;
+using UnityEngine;
+using Xunit;
+
+// The game content in Assets/Resources (issue 9), read as Main reads it.
+public class ContentTests
+{
+	// Keys the code looks up by literal (data notes §5) and the failure keys the MissionFailure view is given.
+	static readonly string[] codeKeys = {
+		"Mission.Scoring.Points", "Mission.Scoring.Time", "Mission.Scoring.Accuracy", "Mission.XP.Max",
+		"DecalMenu.Title2", "SkinMenu.Title2", "CallsignMenu.Title2", "WingDecalMenu.Title2", "MissionMenu.Title2",
+		"HUD.ScoreType.Points", "HUD.ScoreType.Accuracy", "HUD.ScoreType.Time",
+		"Info.DetectionLevel0", "Info.DetectionLevel1", "Info.DetectionLevel2", "Info.DetectionLevel3",
+		"Info.FeedbackLevel0", "Info.FeedbackLevel1", "Info.FeedbackLevel2", "Info.FeedbackLevel3", "Info.FeedbackLevel4",
+		"Info.WrongWay", "Info.OutOfBounds", "Mission.Failure.Stealth", "Mission.Failure.Waypoint" };
+
+	[Fact]
+	public void Every_key_of_the_code_and_the_resources_has_an_English_text()
+	{
+		World.Reset();
+		LanguageSettings lang = Resources.Load<LanguageSettings>("LanguageSettings");
+		List<string> keys = new List<string>(codeKeys);
+		CollectionHolder holder = Resources.LoadAll<CollectionHolder>("")[0];
+		foreach (UnlockableCollection collection in new[] { holder.MissionCollection, holder.FreePlayMissionCollection,
+			holder.DecalCollection, holder.SkinCollection, holder.CallSignCollection, holder.WingDecalCollection })
+		{
+			foreach (UnlockableDefinition def in collection.Unlockables)
+			{
+				keys.Add(def.UnlockReq);
+				if (!(def is CallSignDefinition))
+					keys.Add(def.Title);
+				MissionDefinition mission = def as MissionDefinition;
+				if (mission != null)
+					keys.AddRange(new[] { mission.climateText, mission.pointType, mission.missionDesc });
+			}
+		}
+		foreach (MissionObjectiveData objectives in Resources.LoadAll<MissionObjectiveData>(""))
+			keys.AddRange(objectives.Objectives.Select(o => o.Message));
+
+		Assert.Empty(keys.Where(k => lang.stringDatabase.GetFirstMatch(k, lang.language) == k));
+	}
+
+	[Fact]
+	public void A_new_player_has_the_tutorial_first_a_locked_mission_and_unlocks_by_level_and_by_pickups()
+	{
+		World.Reset();
+		UnlockableMasterCollection content = new UnlockableMasterCollection(Resources.Load<LanguageSettings>("LanguageSettings"));
+		SaveData save = SaveData.Load(content);
+
+		Assert.Equal(new[] { MissionType.Tutorial, MissionType.Checkpoints, MissionType.Accuracy, MissionType.Formation, MissionType.Stealth },
+			content.missionItems.Select(m => m.missionType));
+		Assert.Equal("Welcome, FALCON. Learn to climb, dive and turn by flying through the gates.",
+			string.Format(content.missionItems[0].missionDesc, content.GetCallSignFromName(save.GetEquippedCallSignName())));
+		Assert.Equal("TutorialEnvironment", content.missionItems[0].LevelInfo.environmentScene);
+		Assert.Contains(content.missionItems, m => save.GetUnlockDataFromName(m.name).isLocked);
+		Assert.Equal("Reach level 3 to unlock.", content.GetUnlockDescriptionFromName(UnlockType.MISSION, "Mission03_Accuracy"));
+		Assert.Contains("NONE", save.GetEquippedDecalName());
+
+		save.playerLevel = 2;
+		Assert.Equal(new[] { "Decal_Star" }, content.CheckPlayerUnlocks(save, 0, "*"));
+		string freePlayScene = content.freePlayMissionItems[0].LevelInfo.missionScene;
+		Assert.Empty(content.CheckPlayerUnlocks(save, 2, freePlayScene).Except(new[] { "Decal_Star" }));
+		Assert.Contains("WingDecal_Stripes", content.CheckPlayerUnlocks(save, 3, freePlayScene));
+	}
+}
