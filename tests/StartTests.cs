@@ -44,6 +44,34 @@ public class StartTests
 		Assert.Equal(new[] { "MainMenu" }, OpenScreens());
 	}
 
+	[Fact]
+	public void An_unlock_pops_up_once()
+	{
+		World.Reset();
+		Boot();
+		Tap("FreePlayButton");
+		Tap("SelectButton");
+		Tap("StartButton");
+		Tap("Failplane");
+
+		// flying straight on, the plane takes the free-play map's three pickups on its path: the third unlocks
+		// the stripes wing decal; its popup shows, closes and doesn't come back
+		List<string> popups = new List<string>();
+		bool open = false;
+		for (int frame = 0; frame < 30 * 60; frame++)
+		{
+			World.Frames(1);
+			bool now = OpenScreens().Contains("Unlock");
+			if (now && !open)
+				popups.Add(TextOn("Unlock", "UnlockName"));
+			open = now;
+		}
+
+		Assert.Equal("3", TextOn("HUD", "PickupsCurrent"));
+		Assert.False(open);
+		Assert.Equal(new[] { "STRIPES" }, popups);
+	}
+
 	// Loads Boot and runs frames until the main menu has been open a while; returns the screens seen, in order.
 	internal static List<string> Boot()
 	{
