@@ -1,0 +1,97 @@
+using System.Collections.Generic;
+using System.Reflection;
+using Cysatec.Core.SaveSystem;
+using Cysatec.Core.Unlockables;
+using RenvaTra.Modules.CysatecGames;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// The mission levels (issue 9): each mission's environment and mission scene, loaded into the CysatecGame module as
+// GameLoadLevelState loads them, briefed, and flown with no tilt along the path until the mode ends.
+public class LevelTests
+{
+	// Raises Main's frame tick (the entities' Tick), as Main does each frame.
+	public class Ticker : MonoBehaviour
+	{
+		static readonly MethodInfo raise = typeof(Cysatec.Core.Main).GetMethod("RaiseUpdateTick", BindingFlags.Static | BindingFlags.NonPublic);
+
+		void Update()
+		{
+			raise.Invoke(null, new object[] { Time.deltaTime });
+		}
+	}
+
+	static GameRoot Load(string definition)
+	{
+		World.Reset();
+		SceneManager.LoadScene("CysatecGame");
+		new GameObject("Ticker").AddComponent<Ticker>();
+		World.Frames(2);
+		GameRoot root = Object.FindObjectOfType<GameRoot>();
+		root.vehicle.saveSettings = new SaveDataSettings();
+		root.vehicle.onBoostUpdated = (tank, boosting) => { };
+		MissionDefinition mission = Resources.Load<MissionDefinition>(definition);
+		bool loaded = false;
+		root.StartLevel(mission, 0, () => loaded = true);
+		for (int i = 0; i < 60 && !loaded; i++)
+			World.Frames(1);
+
+		Assert.True(loaded);
+		Assert.Equal(mission.LevelInfo.environmentScene, root.currentEnvironment.gameObject.scene.name);
+		Assert.Equal(mission.LevelInfo.missionScene, root.currentMission.gameObject.scene.name);
+		Assert.Equal(mission.missionType, root.currentMission.type);
+		root.IdleBriefing();
+		World.Frames(10);
+		return root;
+	}
+
+	[Theory]
+	[InlineData("Mission01_Tutorial", 250f, 250f)]       // five gates dead centre; the Goal scores nothing
+	[InlineData("Mission02_Checkpoints", 9.5f, 10.5f)]   // seconds: 2000 m at 200 m/s
+	[InlineData("Mission03_Accuracy", 300f, 300f)]       // gates set aside are worth less
+	[InlineData("Mission04_Formation", 0.95f, 1f)]       // mean accuracy of the gates made along the path
+	[InlineData("Mission05_Stealth", 750f, 750f)]        // under the radar: 300 + 9 pillars × 50
+	public void Each_mission_level_is_flown_to_its_goal(string definition, float minScore, float maxScore)
+	{
+		GameRoot root = Load(definition);
+		MissionRoot mission = root.currentMission;
+		var completed = new List<MissionCompleteData>();
+		mission.onMissionCompleted += data => completed.Add(data);
+		mission.onMissionFailed += () => Assert.Fail("failed");
+
+		root.InitializeGameMode();
+		root.Play();
+		for (int i = 0; i < 60 * 60 && completed.Count == 0; i++)
+			World.Frames(1);
+
+		Assert.Single(completed);
+		Assert.InRange(completed[0].score, minScore, maxScore);
+		Assert.Equal(mission.missionCheckpoints.Count, mission.hitCheckpoints);
+		Assert.Equal(Checkpoint.ID.Goal, mission.missionCheckpoints[mission.missionCheckpoints.Count - 1].id);
+	}
+
+	[Fact]
+	public void Free_play_has_five_pickups_three_of_them_on_the_path()
+	{
+		GameRoot root = Load("FreePlay01");
+		MissionRoot mission = root.currentMission;
+		Collectable[] pickups = mission.GetComponentsInChildren<Collectable>(true);
+		int collected = 0;
+		foreach (Collectable pickup in pickups) // as PlayingState wires them
+		{
+			pickup.Initialize();
+			typeof(Collectable).GetField("mission", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(pickup, mission);
+			typeof(Collectable).GetMethod("SetCollected", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(pickup, new object[] { false });
+			pickup.onCollect += p => collected++;
+		}
+
+		root.InitializeGameMode();
+		root.Play();
+		World.Seconds(20);
+
+		Assert.Equal(new[] { 0, 1, 2, 3, 4 }, System.Array.ConvertAll(pickups, p => p.Index));
+		Assert.Equal(3, collected);
+		Assert.True(root.vehicle.transform.position.z > 3000);
+	}
+}
