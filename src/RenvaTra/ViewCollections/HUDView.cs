@@ -179,21 +179,21 @@ namespace RenvaTra.ViewCollections
 			go.transform.SetParent(panelRoot);
 			badgeRacers[0] = new BadgeRacer();
 			badgeRacers[0].root = go.GetComponent<RectTransform>();
-			badgeRacers[0].distanceText = go.GetComponentInChildren<Text>();
+			badgeRacers[0].distanceText = go.GetComponentInChildren<Text>(true);
 			badgeRacers[0].asm = go.GetComponent<AnimatorStateMachine>();
 
 			go = Object.Instantiate(SilverTemplate);
 			go.transform.SetParent(panelRoot);
 			badgeRacers[1] = new BadgeRacer();
 			badgeRacers[1].root = go.GetComponent<RectTransform>();
-			badgeRacers[1].distanceText = go.GetComponentInChildren<Text>();
+			badgeRacers[1].distanceText = go.GetComponentInChildren<Text>(true);
 			badgeRacers[1].asm = go.GetComponent<AnimatorStateMachine>();
 
 			go = Object.Instantiate(GoldTemplate);
 			go.transform.SetParent(panelRoot);
 			badgeRacers[2] = new BadgeRacer();
 			badgeRacers[2].root = go.GetComponent<RectTransform>();
-			badgeRacers[2].distanceText = go.GetComponentInChildren<Text>();
+			badgeRacers[2].distanceText = go.GetComponentInChildren<Text>(true);
 			badgeRacers[2].asm = go.GetComponent<AnimatorStateMachine>();
 
 		}
