@@ -167,7 +167,7 @@ namespace Example
 		private static void Print(List<View> views)
 		{
 			shownListing = Listing(views);
-			Console.Write("[" + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + "s] " + shownListing);
+			Console.Write("[" + Time.unscaledTime.ToString("0.00", CultureInfo.InvariantCulture) + "s] " + shownListing);
 		}
 
 		private static string Names(List<View> views)
