@@ -16,7 +16,7 @@ namespace Cysatec.Core
 	/// </summary>
 	public class Main : MonoBehaviour
 	{
-		public const string languageResourceName = "LanguageSettings";
+		private const string languageResourceName = "LanguageSettings";
 
 		public static float fps;
 		public static event Action<float> onUpdateTick;
