@@ -479,6 +479,7 @@ namespace Cysatec.Core
 		public void OnSettingsButton()
 		{
 			pauseView.Hide( false, delegate {
+				settingsView.Initialize( saveSettings );
 				settingsView.SetOnOk( OnSettingsOk );
 				settingsView.Show( false, null );
 			} );
