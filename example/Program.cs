@@ -16,9 +16,11 @@ namespace Example
 	///   tap NAME            click the active button or toggle on the object NAME
 	///   press NAME          pointer down on the object NAME (held buttons: boost, roll)
 	///   release NAME        pointer up on the object NAME
+	///   drag NAME DX [DY]   a finger on the object NAME moved by DX, DY pixels over half a second, then lifted
+	///                       (a list: items are 100 pixels apart, "drag SnapScrollRect -100" brings the next one)
 	///   slide NAME VALUE    set the slider on (or under) the object NAME
 	///   tilt X Y Z          the device's acceleration
-	///   wait SECONDS        let time pass
+	///   wait SECONDS [FPS]  let time pass (at 60 frames a second, or FPS)
 	///   quit
 	/// </summary>
 	public static class Program
@@ -27,6 +29,8 @@ namespace Example
 
 		private static string shownNames = "";
 		private static string shownListing = "";
+		private static string shownRender = "";
+		private static string shownLook = "";
 
 		public static int Main(string[] args)
 		{
@@ -100,11 +104,21 @@ namespace Example
 					Input.SetAcceleration(new Vector3(Number(parts[0]), Number(parts[1]), Number(parts[2])));
 					Settle(0.5f);
 					break;
+				case "drag":
+					string[] drag = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+					if (drag.Length < 2 || !Drag(drag[0], Number(drag[1]), drag.Length > 2 ? Number(drag[2]) : 0f))
+					{
+						Console.WriteLine("drag needs the name of a list (or other object that takes a finger) and DX [DY]");
+					}
+					RunFrames(1.5f); // a list snaps to the nearest item
+					Settle(5f);
+					break;
 				case "wait":
-					RunFrames(Number(rest));
+					string[] wait = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+					RunFrames(Number(wait[0]), wait.Length > 1 ? 1f / Number(wait[1]) : frameTime);
 					break;
 				default:
-					Console.WriteLine("commands: tap NAME, press NAME, release NAME, slide NAME VALUE, tilt X Y Z, wait SECONDS, quit");
+					Console.WriteLine("commands: tap NAME, press NAME, release NAME, drag NAME DX [DY], slide NAME VALUE, tilt X Y Z, wait SECONDS [FPS], quit");
 					return;
 			}
 			PrintScreens();
@@ -128,19 +142,21 @@ namespace Example
 			}
 		}
 
-		private static void RunFrames(float seconds)
+		private static void RunFrames(float seconds, float deltaTime = frameTime)
 		{
-			int frames = Mathf.CeilToInt(seconds / frameTime);
+			int frames = Mathf.CeilToInt(seconds / deltaTime);
 			for (int i = 0; i < frames; i++)
 			{
-				Frame();
+				Frame(deltaTime);
 			}
 		}
 
 		// One frame; the screens are printed whenever another set of them opens.
-		private static void Frame()
+		private static void Frame(float deltaTime = frameTime)
 		{
-			Application.RunFrame(frameTime);
+			Application.RunFrame(deltaTime);
+			PrintRender();
+			PrintLook();
 			List<View> views = OpenViews();
 			string names = Names(views);
 			if (names != shownNames)
@@ -162,6 +178,48 @@ namespace Example
 			{
 				Print(views);
 			}
+		}
+
+		// The size the game is drawn at (it follows the quality setting), whenever it changes.
+		private static void PrintRender()
+		{
+			Cysatec.Core.Main main = UnityEngine.Object.FindObjectOfType<Cysatec.Core.Main>();
+			Texture drawn = main == null || main.gameScreen == null ? null : main.gameScreen.texture;
+			string render = drawn == null ? "" : drawn.width + "x" + drawn.height;
+			if (render != shownRender)
+			{
+				shownRender = render;
+				if (render.Length > 0)
+				{
+					Console.WriteLine("[" + Time.unscaledTime.ToString("0.00", CultureInfo.InvariantCulture) + "s] game drawn at " + render);
+				}
+			}
+		}
+
+		// The plane's skin and decals (what the customisation menus preview and equip), whenever they change.
+		private static void PrintLook()
+		{
+			RenvaTra.Modules.CysatecGames.GameRoot game = UnityEngine.Object.FindObjectOfType<RenvaTra.Modules.CysatecGames.GameRoot>();
+			RenvaTra.Modules.CysatecGames.PlayerVehicle plane = game == null ? null : game.vehicle;
+			string look = plane == null ? "" : "skin " + Worn(plane.BaseMesh) + ", tail decal " + Worn(plane.TailfinDecalMesh)
+				+ ", wing decal " + Worn(plane.WingDecalMesh);
+			if (look != shownLook)
+			{
+				shownLook = look;
+				if (look.Length > 0)
+				{
+					Console.WriteLine("[" + Time.unscaledTime.ToString("0.00", CultureInfo.InvariantCulture) + "s] plane: " + look);
+				}
+			}
+		}
+
+		private static string Worn(Renderer mesh)
+		{
+			if (mesh == null || !mesh.gameObject.activeInHierarchy || mesh.sharedMaterial == null)
+			{
+				return "none";
+			}
+			return mesh.sharedMaterial.name;
 		}
 
 		private static void Print(List<View> views)
@@ -199,6 +257,21 @@ namespace Example
 						text.Append("    ").Append(label.name).Append(": ").AppendLine(label.text.Replace("\n", " / "));
 					}
 				}
+				foreach (Transform mark in view.GetComponentsInChildren<Transform>(false))
+				{
+					if (mark.name == "NewIcon" || mark.name == "LockIcon")
+					{
+						text.Append("    ").Append(mark.name == "NewIcon" ? "new: " : "locked: ").AppendLine(Label(mark.parent));
+					}
+				}
+				foreach (RenvaTra.Modules.CysatecGUIs.SnapScrollRect list in view.GetComponentsInChildren<RenvaTra.Modules.CysatecGUIs.SnapScrollRect>(false))
+				{
+					Transform centred = Centred(list);
+					if (centred != null)
+					{
+						text.Append("    selected: ").AppendLine(Label(centred));
+					}
+				}
 				foreach (Toggle toggle in view.GetComponentsInChildren<Toggle>(false))
 				{
 					text.Append("    ").Append(toggle.name).Append(": ").AppendLine(toggle.isOn ? "on" : "off");
@@ -210,6 +283,42 @@ namespace Example
 				}
 			}
 			return text.ToString();
+		}
+
+		// What names an object on screen: its first text (a list item's title), or else its name.
+		private static string Label(Transform item)
+		{
+			foreach (Text label in item.GetComponentsInChildren<Text>(false))
+			{
+				if (!string.IsNullOrEmpty(label.text))
+				{
+					return label.text;
+				}
+			}
+			return item.name;
+		}
+
+		// The item of a list that is nearest the list's centre.
+		private static Transform Centred(RenvaTra.Modules.CysatecGUIs.SnapScrollRect list)
+		{
+			Transform content = list.transform.Find("Content");
+			Transform best = null;
+			float bestDistance = float.MaxValue;
+			for (int i = 0; content != null && i < content.childCount; i++)
+			{
+				RectTransform item = content.GetChild(i) as RectTransform;
+				if (item == null || !item.gameObject.activeSelf)
+				{
+					continue;
+				}
+				float distance = (item.anchoredPosition - list.contentCenter).magnitude;
+				if (distance < bestDistance)
+				{
+					best = item;
+					bestDistance = distance;
+				}
+			}
+			return best;
 		}
 
 		// The views that are open: active, under the roots of the loaded scenes.
@@ -319,6 +428,54 @@ namespace Example
 				}
 			}
 			return false;
+		}
+
+		// A finger put on the object NAME (its pointer-down handler), moved by dx, dy a little each frame
+		// over at least half a second, then lifted.
+		private static bool Drag(string name, float dx, float dy)
+		{
+			MonoBehaviour target = null;
+			foreach (GameObject root in Roots())
+			{
+				foreach (Transform t in root.GetComponentsInChildren<Transform>(false))
+				{
+					if (target == null && Named(t, name))
+					{
+						foreach (MonoBehaviour behaviour in t.GetComponents<MonoBehaviour>())
+						{
+							if (target == null && behaviour is IPointerDownHandler)
+							{
+								target = behaviour;
+							}
+						}
+					}
+				}
+			}
+			if (target == null)
+			{
+				return false;
+			}
+
+			Vector2 start = new Vector2(Screen.width / 2f, Screen.height / 2f);
+			Touch finger = new Touch();
+			finger.position = start;
+			finger.phase = TouchPhase.Began;
+			Input.SetTouches(finger);
+			((IPointerDownHandler)target).OnPointerDown(new PointerEventData(EventSystem.current));
+			int frames = Mathf.Max(30, Mathf.CeilToInt(Mathf.Max(Mathf.Abs(dx), Mathf.Abs(dy)) / 3f));
+			for (int i = 1; i <= frames; i++)
+			{
+				finger.position = start + new Vector2(dx, dy) * ((float)i / frames);
+				finger.phase = TouchPhase.Moved;
+				Input.SetTouches(finger);
+				Frame();
+			}
+			if (target is IPointerUpHandler)
+			{
+				((IPointerUpHandler)target).OnPointerUp(new PointerEventData(EventSystem.current));
+			}
+			Input.SetTouches();
+			return true;
 		}
 
 		private static bool Slide(string name, float value)
