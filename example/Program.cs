@@ -17,7 +17,7 @@ namespace Example
 	///   press NAME          pointer down on the object NAME (held buttons: boost, roll)
 	///   release NAME        pointer up on the object NAME
 	///   drag NAME DX [DY]   a finger on the object NAME moved by DX, DY pixels over half a second, then lifted
-	///                       (a list: items are 100 pixels apart, "drag SnapScrollRect -100" brings the next one)
+	///                       (a list: items are 400 pixels apart, "drag SnapScrollRect -400" brings the next one)
 	///   slide NAME VALUE    set the slider on (or under) the object NAME
 	///   tilt X Y Z          the device's acceleration
 	///   wait SECONDS [FPS]  let time pass (at 60 frames a second, or FPS)

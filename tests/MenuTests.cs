@@ -168,14 +168,14 @@ public class MenuTests
 		World.Seconds(seconds);
 	}
 
-	// A finger drags the open list by that many items to the left and lifts; the list snaps to the item.
+	// A finger drags the open list slowly by that many items (400 pixels apart) to the left and lifts; it snaps to the item.
 	static void Drag(int items)
 	{
 		SnapScrollRect list = Get<SnapScrollRect>("SnapScrollRect");
 		Touch touch = new Touch();
-		for (int i = 0; i <= 30; i++)
+		for (int i = 0; i <= 100; i++)
 		{
-			touch.position = new Vector2(640f - 100f * items * i / 30f, 360f);
+			touch.position = new Vector2(640f - 4f * items * i, 360f);
 			Input.SetTouches(touch);
 			if (i == 0)
 				list.OnPointerDown(new PointerEventData(EventSystem.current));
