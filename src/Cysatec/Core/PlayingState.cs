@@ -533,6 +533,7 @@ namespace Cysatec.Core
 		public void OnQuitButton()
 		{
 			pauseView.Hide( false, delegate {
+				gameModule.root.currentMission.ResetNotifications(); // the game runs on until unloaded: its HUD and end notices no longer reach this state
 				gameModule.root.Play();
 				HUD.ResetBoost();
 				ClearAllMessages();
