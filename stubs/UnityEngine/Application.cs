@@ -23,12 +23,6 @@ namespace UnityEngine
             get { return Path.Combine(AppContext.BaseDirectory, "Assets"); }
         }
 
-        // The folder of PlayerPrefs.json ($UNITY_PLAYERPREFS_DIR, else ~/.config/unity3d/Cysatec), as on Linux players.
-        public static string persistentDataPath
-        {
-            get { return PlayerPrefs.Folder(); }
-        }
-
         public static void OpenURL(string url)
         {
             Console.Error.WriteLine("[Application.OpenURL] " + url);

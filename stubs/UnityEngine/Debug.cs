@@ -103,18 +103,6 @@ namespace UnityEngine
             }
         }
 
-        public static void Assert(bool condition)
-        {
-            if (!condition)
-                Write("Assertion failed", "", null);
-        }
-
-        public static void Assert(bool condition, object message)
-        {
-            if (!condition)
-                Write("Assertion failed: ", message, null);
-        }
-
         public static void DrawLine(Vector3 start, Vector3 end)
         {
         }

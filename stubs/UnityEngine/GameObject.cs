@@ -284,19 +284,6 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            List<T> result = new List<T>();
-            Transform t = m_Transform;
-            while (t != null)
-            {
-                if (includeInactive || t.gameObject.activeInHierarchy)
-                    result.AddRange(t.gameObject.GetComponents<T>());
-                t = t.parent;
-            }
-            return result.ToArray();
-        }
-
         private static bool CollectInChildren(GameObject go, Type type, bool includeInactive, List<Component> found, bool firstOnly)
         {
             if (!includeInactive && !go.activeInHierarchy)
@@ -319,19 +306,5 @@ namespace UnityEngine
             return false;
         }
 
-        public void SendMessage(string methodName)
-        {
-            Messages.SendMessage(this, methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            Messages.SendMessage(this, methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            Messages.SendMessage(this, methodName, value, options);
-        }
     }
 }

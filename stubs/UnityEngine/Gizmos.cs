@@ -34,8 +34,5 @@ namespace UnityEngine
         {
         }
 
-        public static void DrawWireCube(Vector3 center, Vector3 size)
-        {
-        }
     }
 }

@@ -95,17 +95,12 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)ObjectCloner.Clone(original, null, false);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)ObjectCloner.Clone(original, parent, false);
+            return (T)ObjectCloner.Clone(original);
         }
 
         public static Object Instantiate(Object original)
         {
-            return ObjectCloner.Clone(original, null, false);
+            return ObjectCloner.Clone(original);
         }
 
         public static void Destroy(Object obj)
@@ -120,13 +115,8 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            return (T)FindObjectOfType(typeof(T));
-        }
-
-        public static Object FindObjectOfType(Type type)
-        {
-            Object[] all = FindObjectsOfType(type);
-            return all.Length > 0 ? all[0] : null;
+            Object[] all = FindObjectsOfType(typeof(T));
+            return all.Length > 0 ? (T)all[0] : null;
         }
 
         public static T[] FindObjectsOfType<T>() where T : Object
@@ -139,7 +129,7 @@ namespace UnityEngine
         }
 
         // Loaded objects only: GameObjects and components of objects that are active in the hierarchy.
-        public static Object[] FindObjectsOfType(Type type)
+        private static Object[] FindObjectsOfType(Type type)
         {
             List<Object> result = new List<Object>();
             foreach (GameObject go in GameObject.AllLive())

@@ -12,7 +12,7 @@ namespace UnityEngine
         private const BindingFlags InstanceFields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         private static readonly object Skip = new object();
 
-        public static Object Clone(Object original, Transform parent, bool instantiateInWorldSpace)
+        public static Object Clone(Object original)
         {
             if (ReferenceEquals(original, null) || original.m_Destroyed)
                 throw new ArgumentException("The Object you want to instantiate is null.");
@@ -32,23 +32,9 @@ namespace UnityEngine
                 root = CloneStructure(source, map, pairs);
                 Transform st = source.transform;
                 Transform rt = root.transform;
-                if (parent == null)
-                {
-                    rt.m_LocalPosition = st.position;
-                    rt.m_LocalRotation = st.rotation;
-                    rt.m_LocalScale = st.localScale;
-                }
-                else if (instantiateInWorldSpace)
-                {
-                    rt.m_LocalPosition = st.position;
-                    rt.m_LocalRotation = st.rotation;
-                    rt.m_LocalScale = st.lossyScale;
-                    rt.SetParent(parent, true);
-                }
-                else
-                {
-                    rt.SetParent(parent, false);
-                }
+                rt.m_LocalPosition = st.position;
+                rt.m_LocalRotation = st.rotation;
+                rt.m_LocalScale = st.localScale;
                 foreach (KeyValuePair<Component, Component> pair in pairs)
                     CopyFields(pair.Key, pair.Value, map);
                 root.name = source.name + " (Clone)";
