@@ -37,8 +37,7 @@ public class MissionFlowTests
 		Tap("Failplane");
 		FlyUntil("HUD");
 		Tap("PauseButton");
-		List<string> back = TapSeeing("QuitButton");
-		Assert.Equal(new[] { "Loading", "MainMenu" }, back.Skip(back.Count - 2));
+		Assert.Equal(new[] { "Loading", "MainMenu" }, TapSeeing("QuitButton"));
 		Tap("PlayButton");
 		Assert.Equal(new[] { "MissionSelect" }, OpenScreens());
 	}
@@ -179,7 +178,9 @@ public class MissionFlowTests
 		Tap("StartButton");
 		Tap("Failplane");
 		FlyUntil("MissionSuccess");
-		Tap("ButtonSkip");
+		Assert.NotEqual("440 / 1500", TextOn("MissionSuccess", "ExperienceText"));
+		((IPointerClickHandler)Get<Button>("ButtonSkip")).OnPointerClick(new PointerEventData(EventSystem.current));
+		World.Frames(3);
 		Assert.Equal("440 / 1500", TextOn("MissionSuccess", "ExperienceText"));
 		Assert.Equal(new[] { "Loading", "MissionSelect" }, TapSeeing("MissionSelectButton"));
 	}
