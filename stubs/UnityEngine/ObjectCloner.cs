@@ -37,7 +37,7 @@ namespace UnityEngine
                 rt.m_LocalScale = st.localScale;
                 foreach (KeyValuePair<Component, Component> pair in pairs)
                     CopyFields(pair.Key, pair.Value, map);
-                root.name = source.name + " (Clone)";
+                root.name = source.name + "(Clone)";
             }
             finally
             {
@@ -63,7 +63,7 @@ namespace UnityEngine
             }
             copy.AssignNewInstanceId();
             copy.m_DestroyPending = false;
-            copy.name = original.name + " (Clone)";
+            copy.name = original.name + "(Clone)";
             ScriptableObject so = copy as ScriptableObject;
             if (so != null)
                 Messages.SendScriptableObjectCreated(so);
