@@ -2,7 +2,5 @@ namespace RenvaTra.Applications
 {
 	public enum AudioType
 	{
-		Music,
-		SFX
 	}
 }

@@ -5,6 +5,5 @@ namespace RenvaTra.ProgrammableResource
 	/// </summary>
 	public interface IProgrammableResource
 	{
-		void DrawCustomEditor();
 	}
 }

@@ -23,19 +23,12 @@ namespace RenvaTra.Modules.CysatecGUIs
         [HideInInspector]
         public string unlockName;
 
-        protected TDef definition;
-        protected TData data;
-        protected int index;
-
         /// <summary>
         /// Fills the item from the definition (as held by the view's collection, not yet localized)
         /// and its save entry, which may be missing.
         /// </summary>
         public virtual void SetValues(UnlockableDefinition def, TData data, int index, LanguageSettings lang)
         {
-            this.definition = def as TDef;
-            this.data = data;
-            this.index = index;
             unlockName = def.name;
 
             if (titleText != null)
