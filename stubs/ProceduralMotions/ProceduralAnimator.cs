@@ -40,12 +40,6 @@ namespace ProceduralMotions
                 values[index] = value;
         }
 
-        public float GetInput(int hash)
-        {
-            int index = IndexOf(hash);
-            return index >= 0 ? values[index] : 0f;
-        }
-
         int IndexOf(int hash)
         {
             if (inputs == null)

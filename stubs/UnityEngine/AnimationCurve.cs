@@ -21,8 +21,6 @@ namespace UnityEngine
             SortKeys();
         }
 
-        public int length { get { return keys == null ? 0 : keys.Length; } }
-
         void SortKeys()
         {
             Array.Sort(keys, (a, b) => a.time.CompareTo(b.time));

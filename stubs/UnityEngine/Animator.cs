@@ -8,8 +8,6 @@ namespace UnityEngine
         [SerializeField]
         private RuntimeAnimatorController m_Controller;
         [SerializeField]
-        private float m_Speed = 1f;
-        [SerializeField]
         private AnimatorUpdateMode m_UpdateMode = AnimatorUpdateMode.Normal;
 
         // Not Unity's: the trigger names a scene file declares for this animator's controller, listed by `parameters`.
@@ -17,19 +15,12 @@ namespace UnityEngine
         private string[] triggers = new string[0];
 
         private readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
-        private readonly Dictionary<string, int> m_Ints = new Dictionary<string, int>();
         private readonly Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
 
         public RuntimeAnimatorController runtimeAnimatorController
         {
             get { return m_Controller; }
             set { m_Controller = value; }
-        }
-
-        public float speed
-        {
-            get { return m_Speed; }
-            set { m_Speed = value; }
         }
 
         public AnimatorUpdateMode updateMode
@@ -62,66 +53,9 @@ namespace UnityEngine
             m_Bools[name] = true;
         }
 
-        public void ResetTrigger(string name)
-        {
-            m_Bools[name] = false;
-        }
-
-        public void SetBool(string name, bool value)
-        {
-            m_Bools[name] = value;
-        }
-
-        public bool GetBool(string name)
-        {
-            bool value;
-            return m_Bools.TryGetValue(name, out value) && value;
-        }
-
         public void SetFloat(string name, float value)
         {
             m_Floats[name] = value;
-        }
-
-        public float GetFloat(string name)
-        {
-            float value;
-            return m_Floats.TryGetValue(name, out value) ? value : 0f;
-        }
-
-        public void SetInteger(string name, int value)
-        {
-            m_Ints[name] = value;
-        }
-
-        public int GetInteger(string name)
-        {
-            int value;
-            return m_Ints.TryGetValue(name, out value) ? value : 0;
-        }
-
-        // There are no states to enter, so the current state stays the blank one.
-        public void Play(string stateName)
-        {
-            Play(stateName, -1, float.NegativeInfinity);
-        }
-
-        public void Play(string stateName, int layer)
-        {
-            Play(stateName, layer, float.NegativeInfinity);
-        }
-
-        public void Play(string stateName, int layer, float normalizedTime)
-        {
-        }
-
-        public void CrossFade(string stateName, float normalizedTransitionDuration)
-        {
-            CrossFade(stateName, normalizedTransitionDuration, -1);
-        }
-
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer)
-        {
         }
 
         // The blank state: no tag, no name, time 0.

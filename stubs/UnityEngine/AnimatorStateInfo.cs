@@ -3,24 +3,12 @@ namespace UnityEngine
 {
     public struct AnimatorStateInfo
     {
-        private int m_Tag;
         private int m_Name;
         private float m_NormalizedTime;
-        private float m_Length;
 
         public bool IsTag(string tag)
         {
             return false;
-        }
-
-        public bool IsName(string name)
-        {
-            return false;
-        }
-
-        public int tagHash
-        {
-            get { return m_Tag; }
         }
 
         public int shortNameHash
@@ -31,11 +19,6 @@ namespace UnityEngine
         public float normalizedTime
         {
             get { return m_NormalizedTime; }
-        }
-
-        public float length
-        {
-            get { return m_Length; }
         }
     }
 }

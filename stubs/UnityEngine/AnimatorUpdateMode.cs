@@ -4,7 +4,6 @@ namespace UnityEngine
     public enum AnimatorUpdateMode
     {
         Normal = 0,
-        AnimatePhysics = 1,
         UnscaledTime = 2
     }
 }

@@ -17,11 +17,6 @@ namespace UnityEngine
             get { return m_IsDone; }
         }
 
-        public float progress
-        {
-            get { return m_Progress; }
-        }
-
         // As Unity: while false, a load waits at progress 0.9 and the operations queued after it wait too.
         public bool allowSceneActivation
         {

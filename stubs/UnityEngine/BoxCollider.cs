@@ -10,12 +10,6 @@ namespace UnityEngine
         [SerializeField]
         private Vector3 m_Size = new Vector3(1f, 1f, 1f);
 
-        public Vector3 center
-        {
-            get { return m_Center; }
-            set { m_Center = value; }
-        }
-
         public Vector3 size
         {
             get { return m_Size; }

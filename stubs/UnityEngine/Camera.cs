@@ -8,58 +8,15 @@ namespace UnityEngine
         [SerializeField]
         private float m_FieldOfView = 60f;
         [SerializeField]
-        private float m_NearClipPlane = 0.3f;
-        [SerializeField]
-        private float m_FarClipPlane = 1000f;
-        [SerializeField]
-        private int m_CullingMask = -1;
-        [SerializeField]
         private RenderTexture m_TargetTexture;
 
         private float m_Aspect;
         private bool m_AspectSet;
 
-        // The first enabled camera, on an active object, tagged "MainCamera".
-        public static Camera main
-        {
-            get
-            {
-                foreach (GameObject go in GameObject.AllLive())
-                {
-                    if (go == null || !go.activeInHierarchy || !go.CompareTag("MainCamera"))
-                        continue;
-                    foreach (Camera camera in go.GetComponents<Camera>())
-                    {
-                        if (camera.enabled)
-                            return camera;
-                    }
-                }
-                return null;
-            }
-        }
-
         public float fieldOfView
         {
             get { return m_FieldOfView; }
             set { m_FieldOfView = value; }
-        }
-
-        public float nearClipPlane
-        {
-            get { return m_NearClipPlane; }
-            set { m_NearClipPlane = value; }
-        }
-
-        public float farClipPlane
-        {
-            get { return m_FarClipPlane; }
-            set { m_FarClipPlane = value; }
-        }
-
-        public int cullingMask
-        {
-            get { return m_CullingMask; }
-            set { m_CullingMask = value; }
         }
 
         public RenderTexture targetTexture
@@ -96,11 +53,6 @@ namespace UnityEngine
             }
         }
 
-        public void ResetAspect()
-        {
-            m_AspectSet = false;
-        }
-
         // x, y in 0..1 across the view (0,0 bottom left); z is the distance in front of the camera along its forward.
         public Vector3 WorldToViewportPoint(Vector3 position)
         {
@@ -111,19 +63,6 @@ namespace UnityEngine
             float x = local.x / (divisor * tan * aspect);
             float y = local.y / (divisor * tan);
             return new Vector3(0.5f + 0.5f * x, 0.5f + 0.5f * y, depth);
-        }
-
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            Vector3 viewport = WorldToViewportPoint(position);
-            return new Vector3(viewport.x * pixelWidth, viewport.y * pixelHeight, viewport.z);
-        }
-
-        public Vector3 ViewportToWorldPoint(Vector3 position)
-        {
-            float tan = (float)Math.Tan(m_FieldOfView * 0.5f * Math.PI / 180.0);
-            Vector3 local = new Vector3((position.x - 0.5f) * 2f * tan * aspect * position.z, (position.y - 0.5f) * 2f * tan * position.z, position.z);
-            return transform.position + transform.rotation * local;
         }
     }
 }

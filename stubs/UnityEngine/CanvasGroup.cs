@@ -8,8 +8,6 @@ namespace UnityEngine
         [SerializeField]
         private bool m_Interactable = true;
         [SerializeField]
-        private bool m_BlocksRaycasts = true;
-        [SerializeField]
         private bool m_IgnoreParentGroups = false;
 
         public float alpha
@@ -22,12 +20,6 @@ namespace UnityEngine
         {
             get { return m_Interactable; }
             set { m_Interactable = value; }
-        }
-
-        public bool blocksRaycasts
-        {
-            get { return m_BlocksRaycasts; }
-            set { m_BlocksRaycasts = value; }
         }
 
         public bool ignoreParentGroups

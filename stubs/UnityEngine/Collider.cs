@@ -8,12 +8,6 @@ namespace UnityEngine
         [SerializeField]
         private bool m_IsTrigger;
 
-        public bool enabled
-        {
-            get { return m_Enabled; }
-            set { m_Enabled = value; }
-        }
-
         public bool isTrigger
         {
             get { return m_IsTrigger; }

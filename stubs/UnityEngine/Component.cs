@@ -18,12 +18,6 @@ namespace UnityEngine
             get { return m_GameObject != null ? m_GameObject.transform : null; }
         }
 
-        public string tag
-        {
-            get { return m_GameObject.tag; }
-            set { m_GameObject.tag = value; }
-        }
-
         internal override string GetNameInternal()
         {
             return m_GameObject != null ? m_GameObject.name : "";
@@ -33,11 +27,6 @@ namespace UnityEngine
         {
             if (m_GameObject != null)
                 m_GameObject.name = value;
-        }
-
-        public bool CompareTag(string tag)
-        {
-            return m_GameObject.CompareTag(tag);
         }
 
         public T GetComponent<T>()
@@ -55,11 +44,6 @@ namespace UnityEngine
             return m_GameObject.GetComponents<T>();
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            return m_GameObject.GetComponents(type);
-        }
-
         public T GetComponentInChildren<T>()
         {
             return m_GameObject.GetComponentInChildren<T>(false);
@@ -70,16 +54,6 @@ namespace UnityEngine
             return m_GameObject.GetComponentInChildren<T>(includeInactive);
         }
 
-        public Component GetComponentInChildren(Type type)
-        {
-            return m_GameObject.GetComponentInChildren(type, false);
-        }
-
-        public Component GetComponentInChildren(Type type, bool includeInactive)
-        {
-            return m_GameObject.GetComponentInChildren(type, includeInactive);
-        }
-
         public T[] GetComponentsInChildren<T>()
         {
             return m_GameObject.GetComponentsInChildren<T>(false);
@@ -88,21 +62,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             return m_GameObject.GetComponentsInChildren<T>(includeInactive);
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-        {
-            return m_GameObject.GetComponentsInChildren(type, includeInactive);
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            return m_GameObject.GetComponentInParent<T>();
-        }
-
-        public Component GetComponentInParent(Type type)
-        {
-            return m_GameObject.GetComponentInParent(type);
         }
 
     }

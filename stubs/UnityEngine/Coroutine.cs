@@ -8,7 +8,6 @@ namespace UnityEngine
     {
         // Not Unity's: the state the scheduler keeps.
         internal MonoBehaviour m_Owner;
-        internal IEnumerator m_Routine;
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal bool m_Done;
         internal int m_WaitFrame = -1;

@@ -14,26 +14,10 @@ namespace UnityEngine
         {
             Coroutine c = new Coroutine();
             c.m_Owner = owner;
-            c.m_Routine = routine;
             c.m_Stack.Push(routine);
             s_Running.Add(c);
             Step(c);
             return c;
-        }
-
-        public static void Stop(MonoBehaviour owner, Coroutine routine)
-        {
-            if (routine != null && routine.m_Owner == owner)
-                Finish(routine);
-        }
-
-        public static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine c in s_Running.ToArray())
-            {
-                if (c.m_Owner == owner && c.m_Routine == routine)
-                    Finish(c);
-            }
         }
 
         public static void StopAll(MonoBehaviour owner)

@@ -21,11 +21,6 @@ namespace UnityEngine
             Write("", message, null);
         }
 
-        public static void Log(object message, Object context)
-        {
-            Write("", message, context);
-        }
-
         public static void LogWarning(object message)
         {
             Write("Warning: ", message, null);
@@ -51,35 +46,14 @@ namespace UnityEngine
             Write("", string.Format(format, args), null);
         }
 
-        public static void LogFormat(Object context, string format, params object[] args)
-        {
-            Write("", string.Format(format, args), context);
-        }
-
         public static void LogWarningFormat(string format, params object[] args)
         {
             Write("Warning: ", string.Format(format, args), null);
         }
 
-        public static void LogWarningFormat(Object context, string format, params object[] args)
-        {
-            Write("Warning: ", string.Format(format, args), context);
-        }
-
         public static void LogErrorFormat(string format, params object[] args)
         {
             Write("Error: ", string.Format(format, args), null);
-        }
-
-        public static void LogErrorFormat(Object context, string format, params object[] args)
-        {
-            Write("Error: ", string.Format(format, args), context);
-        }
-
-        // The exception and the top of its stack trace.
-        public static void LogException(Exception exception)
-        {
-            LogException(exception, null);
         }
 
         public static void LogException(Exception exception, Object context)
@@ -103,10 +77,6 @@ namespace UnityEngine
             }
         }
 
-        public static void DrawLine(Vector3 start, Vector3 end)
-        {
-        }
-
         public static void DrawLine(Vector3 start, Vector3 end, Color color)
         {
         }
@@ -119,19 +89,7 @@ namespace UnityEngine
         {
         }
 
-        public static void DrawRay(Vector3 start, Vector3 dir)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color)
-        {
-        }
-
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration, bool depthTest)
         {
         }
     }

@@ -19,10 +19,6 @@ namespace UnityEngine
         private int m_Layer;
         private string m_GameObjectName = "";
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             m_GameObjectName = name ?? "";
@@ -80,11 +76,6 @@ namespace UnityEngine
                 }
                 return true;
             }
-        }
-
-        public bool CompareTag(string tag)
-        {
-            return m_Tag == tag;
         }
 
         public void SetActive(bool value)
@@ -218,19 +209,9 @@ namespace UnityEngine
             return result.ToArray();
         }
 
-        public T GetComponentInChildren<T>()
-        {
-            return GetComponentInChildren<T>(false);
-        }
-
         public T GetComponentInChildren<T>(bool includeInactive)
         {
             return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        }
-
-        public Component GetComponentInChildren(Type type)
-        {
-            return GetComponentInChildren(type, false);
         }
 
         public Component GetComponentInChildren(Type type, bool includeInactive)
@@ -238,11 +219,6 @@ namespace UnityEngine
             List<Component> found = new List<Component>();
             CollectInChildren(this, type, includeInactive, found, true);
             return found.Count > 0 ? found[0] : null;
-        }
-
-        public T[] GetComponentsInChildren<T>()
-        {
-            return GetComponentsInChildren<T>(false);
         }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive)
@@ -253,35 +229,6 @@ namespace UnityEngine
             for (int i = 0; i < found.Count; i++)
                 result[i] = (T)(object)found[i];
             return result;
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-        {
-            List<Component> found = new List<Component>();
-            CollectInChildren(this, type, includeInactive, found, false);
-            return found.ToArray();
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            return (T)(object)GetComponentInParent(typeof(T));
-        }
-
-        public Component GetComponentInParent(Type type)
-        {
-            Transform t = m_Transform;
-            while (t != null)
-            {
-                GameObject go = t.gameObject;
-                if (go.activeInHierarchy)
-                {
-                    Component c = go.GetComponent(type);
-                    if (c != null)
-                        return c;
-                }
-                t = t.parent;
-            }
-            return null;
         }
 
         private static bool CollectInChildren(GameObject go, Type type, bool includeInactive, List<Component> found, bool firstOnly)

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Input: values the host sets (SetAcceleration, SetTouches, SetKey, SetMouse: not Unity's).
+// Stand-in for Unity's UnityEngine.Input: values the host sets (SetAcceleration, SetTouches, SetKey: not Unity's).
 using System;
 using System.Collections.Generic;
 
@@ -14,21 +14,10 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> s_PendingUp = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> s_Up = new HashSet<KeyCode>();
-        private static Vector3 s_MousePosition;
 
         public static Vector3 acceleration
         {
             get { return s_Acceleration; }
-        }
-
-        public static Touch[] touches
-        {
-            get { return (Touch[])s_Touches.Clone(); }
-        }
-
-        public static int touchCount
-        {
-            get { return s_Touches.Length; }
         }
 
         public static Touch GetTouch(int index)
@@ -38,19 +27,9 @@ namespace UnityEngine
             return s_Touches[index];
         }
 
-        public static Vector3 mousePosition
-        {
-            get { return s_MousePosition; }
-        }
-
         public static bool anyKey
         {
             get { return s_Held.Count > 0; }
-        }
-
-        public static bool anyKeyDown
-        {
-            get { return s_Down.Count > 0; }
         }
 
         public static bool GetKey(KeyCode key)
@@ -66,21 +45,6 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key)
         {
             return s_Up.Contains(key);
-        }
-
-        public static bool GetMouseButton(int button)
-        {
-            return s_Held.Contains(KeyCode.Mouse0 + button);
-        }
-
-        public static bool GetMouseButtonDown(int button)
-        {
-            return s_Down.Contains(KeyCode.Mouse0 + button);
-        }
-
-        public static bool GetMouseButtonUp(int button)
-        {
-            return s_Up.Contains(KeyCode.Mouse0 + button);
         }
 
         // Not Unity's: the device tilt the host reports.
@@ -112,13 +76,6 @@ namespace UnityEngine
             }
         }
 
-        // Not Unity's: the mouse position and left button (KeyCode.Mouse0).
-        public static void SetMouse(Vector3 position, bool button0Down)
-        {
-            s_MousePosition = position;
-            SetKey(KeyCode.Mouse0, button0Down);
-        }
-
         internal static void BeginFrame()
         {
             s_Down.Clear();
@@ -144,7 +101,6 @@ namespace UnityEngine
             s_PendingUp.Clear();
             s_Down.Clear();
             s_Up.Clear();
-            s_MousePosition = Vector3.zero;
         }
     }
 }

@@ -1,24 +1,15 @@
 // Stand-in for Unity's UnityEngine.Matrix4x4, written for this project.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
     // mRC is row R, column C; the one-index indexer runs down the columns, as Unity's does.
-    public struct Matrix4x4 : IEquatable<Matrix4x4>
+    public struct Matrix4x4
     {
         public float m00, m10, m20, m30;
         public float m01, m11, m21, m31;
         public float m02, m12, m22, m32;
         public float m03, m13, m23, m33;
-
-        public Matrix4x4(Vector4 column0, Vector4 column1, Vector4 column2, Vector4 column3)
-        {
-            m00 = column0.x; m01 = column1.x; m02 = column2.x; m03 = column3.x;
-            m10 = column0.y; m11 = column1.y; m12 = column2.y; m13 = column3.y;
-            m20 = column0.z; m21 = column1.z; m22 = column2.z; m23 = column3.z;
-            m30 = column0.w; m31 = column1.w; m32 = column2.w; m33 = column3.w;
-        }
 
         public float this[int row, int column]
         {
@@ -91,24 +82,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector4 GetColumn(int index)
-        {
-            return new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]);
-        }
-
-        public Vector4 GetRow(int index)
-        {
-            return new Vector4(this[index, 0], this[index, 1], this[index, 2], this[index, 3]);
-        }
-
-        public void SetColumn(int index, Vector4 column)
-        {
-            this[0, index] = column.x;
-            this[1, index] = column.y;
-            this[2, index] = column.z;
-            this[3, index] = column.w;
-        }
-
         // Translation * Rotation * Scale.
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
         {
@@ -121,28 +94,6 @@ namespace UnityEngine
             m.m20 = xAxis.z; m.m21 = yAxis.z; m.m22 = zAxis.z; m.m23 = pos.z;
             m.m33 = 1f;
             return m;
-        }
-
-        public Matrix4x4 transpose
-        {
-            get
-            {
-                Matrix4x4 t = new Matrix4x4();
-                for (int r = 0; r < 4; r++)
-                    for (int c = 0; c < 4; c++)
-                        t[r, c] = this[c, r];
-                return t;
-            }
-        }
-
-        public float determinant
-        {
-            get
-            {
-                double[] a = ToArray(this);
-                double[] inv = new double[16];
-                return (float)Cofactors(a, inv);
-            }
         }
 
         // The inverse; a singular matrix gives Matrix4x4.zero, as in Unity.
@@ -160,11 +111,6 @@ namespace UnityEngine
                     result[i] = (float)(inv[i] / det);
                 return result;
             }
-        }
-
-        public static Matrix4x4 Inverse(Matrix4x4 m)
-        {
-            return m.inverse;
         }
 
         static double[] ToArray(Matrix4x4 m)
@@ -197,31 +143,6 @@ namespace UnityEngine
             return m[0] * inv[0] + m[1] * inv[4] + m[2] * inv[8] + m[3] * inv[12];
         }
 
-        // A point, with the projective divide.
-        public Vector3 MultiplyPoint(Vector3 point)
-        {
-            Vector3 res;
-            res.x = m00 * point.x + m01 * point.y + m02 * point.z + m03;
-            res.y = m10 * point.x + m11 * point.y + m12 * point.z + m13;
-            res.z = m20 * point.x + m21 * point.y + m22 * point.z + m23;
-            float w = m30 * point.x + m31 * point.y + m32 * point.z + m33;
-            w = 1f / w;
-            res.x *= w;
-            res.y *= w;
-            res.z *= w;
-            return res;
-        }
-
-        // A point through the affine part only.
-        public Vector3 MultiplyPoint3x4(Vector3 point)
-        {
-            Vector3 res;
-            res.x = m00 * point.x + m01 * point.y + m02 * point.z + m03;
-            res.y = m10 * point.x + m11 * point.y + m12 * point.z + m13;
-            res.z = m20 * point.x + m21 * point.y + m22 * point.z + m23;
-            return res;
-        }
-
         // A direction: no translation.
         public Vector3 MultiplyVector(Vector3 vector)
         {
@@ -243,57 +164,6 @@ namespace UnityEngine
                 }
             }
             return res;
-        }
-
-        public static Vector4 operator *(Matrix4x4 lhs, Vector4 vector)
-        {
-            Vector4 res;
-            res.x = lhs.m00 * vector.x + lhs.m01 * vector.y + lhs.m02 * vector.z + lhs.m03 * vector.w;
-            res.y = lhs.m10 * vector.x + lhs.m11 * vector.y + lhs.m12 * vector.z + lhs.m13 * vector.w;
-            res.z = lhs.m20 * vector.x + lhs.m21 * vector.y + lhs.m22 * vector.z + lhs.m23 * vector.w;
-            res.w = lhs.m30 * vector.x + lhs.m31 * vector.y + lhs.m32 * vector.z + lhs.m33 * vector.w;
-            return res;
-        }
-
-        public static bool operator ==(Matrix4x4 lhs, Matrix4x4 rhs)
-        {
-            return lhs.GetColumn(0) == rhs.GetColumn(0) && lhs.GetColumn(1) == rhs.GetColumn(1)
-                && lhs.GetColumn(2) == rhs.GetColumn(2) && lhs.GetColumn(3) == rhs.GetColumn(3);
-        }
-
-        public static bool operator !=(Matrix4x4 lhs, Matrix4x4 rhs)
-        {
-            return !(lhs == rhs);
-        }
-
-        public bool Equals(Matrix4x4 other)
-        {
-            for (int i = 0; i < 16; i++)
-                if (!this[i].Equals(other[i]))
-                    return false;
-            return true;
-        }
-
-        public override bool Equals(object other)
-        {
-            return other is Matrix4x4 && Equals((Matrix4x4)other);
-        }
-
-        public override int GetHashCode()
-        {
-            return GetColumn(0).GetHashCode() ^ (GetColumn(1).GetHashCode() << 2) ^ (GetColumn(2).GetHashCode() >> 2) ^ (GetColumn(3).GetHashCode() >> 1);
-        }
-
-        public override string ToString()
-        {
-            CultureInfo c = CultureInfo.InvariantCulture;
-            string s = "";
-            for (int r = 0; r < 4; r++)
-            {
-                s += this[r, 0].ToString("F5", c) + "\t" + this[r, 1].ToString("F5", c) + "\t"
-                    + this[r, 2].ToString("F5", c) + "\t" + this[r, 3].ToString("F5", c) + "\n";
-            }
-            return s;
         }
     }
 }

@@ -19,7 +19,6 @@ namespace UnityEngine
         public MethodInfo FixedUpdate;
         public MethodInfo OnDestroy;
         public MethodInfo OnApplicationQuit;
-        public MethodInfo OnApplicationPause;
 
         public static MessageTable For(Type type)
         {
@@ -37,7 +36,6 @@ namespace UnityEngine
             table.FixedUpdate = Find(type, "FixedUpdate", none);
             table.OnDestroy = Find(type, "OnDestroy", none);
             table.OnApplicationQuit = Find(type, "OnApplicationQuit", none);
-            table.OnApplicationPause = Find(type, "OnApplicationPause", new[] { typeof(bool) });
             s_Cache[type] = table;
             return table;
         }

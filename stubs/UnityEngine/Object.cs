@@ -30,11 +30,6 @@ namespace UnityEngine
 
         internal virtual void SetNameInternal(string value) { m_Name = value ?? ""; }
 
-        public int GetInstanceID()
-        {
-            return m_InstanceID;
-        }
-
         internal void AssignNewInstanceId()
         {
             m_InstanceID = s_NextInstanceId++;
@@ -96,11 +91,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)ObjectCloner.Clone(original);
-        }
-
-        public static Object Instantiate(Object original)
-        {
-            return ObjectCloner.Clone(original);
         }
 
         public static void Destroy(Object obj)

@@ -31,17 +31,6 @@ namespace UnityEngine
                 get { return m_ConstantMax; }
                 set { m_ConstantMax = value; }
             }
-
-            public float constant
-            {
-                get { return m_ConstantMax; }
-                set { m_ConstantMax = value; }
-            }
-
-            public static implicit operator MinMaxCurve(float constant)
-            {
-                return new MinMaxCurve(constant);
-            }
         }
 
         // As Unity: a view onto its system, so changes through a copy reach the system.

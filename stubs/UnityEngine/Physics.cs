@@ -20,12 +20,6 @@ namespace UnityEngine
         private static bool s_QueriesHitTriggers = true;
         private static List<Contact> s_Contacts = new List<Contact>();
 
-        public static bool queriesHitTriggers
-        {
-            get { return s_QueriesHitTriggers; }
-            set { s_QueriesHitTriggers = value; }
-        }
-
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
         {
             return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, DefaultRaycastLayers);
@@ -34,11 +28,6 @@ namespace UnityEngine
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
-        }
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-        {
-            return Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers);
         }
 
         // The nearest hit along the ray among the live colliders on the mask's layers.

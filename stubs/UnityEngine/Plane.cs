@@ -7,50 +7,11 @@ namespace UnityEngine
         Vector3 m_Normal;
         float m_Distance;
 
-        public Plane(Vector3 inNormal, Vector3 inPoint)
-        {
-            m_Normal = Vector3.Normalize(inNormal);
-            m_Distance = -Vector3.Dot(m_Normal, inPoint);
-        }
-
-        public Plane(Vector3 inNormal, float d)
-        {
-            m_Normal = Vector3.Normalize(inNormal);
-            m_Distance = d;
-        }
-
         // Through three points, clockwise seen from the side the normal points to.
         public Plane(Vector3 a, Vector3 b, Vector3 c)
         {
             m_Normal = Vector3.Normalize(Vector3.Cross(b - a, c - a));
             m_Distance = -Vector3.Dot(m_Normal, a);
-        }
-
-        public Vector3 normal
-        {
-            get { return m_Normal; }
-            set { m_Normal = value; }
-        }
-
-        public float distance
-        {
-            get { return m_Distance; }
-            set { m_Distance = value; }
-        }
-
-        public float GetDistanceToPoint(Vector3 point)
-        {
-            return Vector3.Dot(m_Normal, point) + m_Distance;
-        }
-
-        public bool GetSide(Vector3 point)
-        {
-            return Vector3.Dot(m_Normal, point) + m_Distance > 0f;
-        }
-
-        public Vector3 ClosestPointOnPlane(Vector3 point)
-        {
-            return point - m_Normal * GetDistanceToPoint(point);
         }
 
         // True when the ray meets the plane in front of its origin; enter is the distance along the ray
@@ -66,11 +27,6 @@ namespace UnityEngine
             }
             enter = ndot / vdot;
             return enter > 0f;
-        }
-
-        public override string ToString()
-        {
-            return "(normal:" + m_Normal.ToString() + ", distance:" + m_Distance.ToString("F1", System.Globalization.CultureInfo.InvariantCulture) + ")";
         }
     }
 }

@@ -145,29 +145,12 @@ namespace UnityEngine
             return key != null && Values().ContainsKey(key);
         }
 
-        public static void DeleteKey(string key)
-        {
-            if (key != null && Values().Remove(key))
-                Write();
-        }
-
-        public static void DeleteAll()
-        {
-            Values().Clear();
-            Write();
-        }
-
         public static void Save()
         {
             Write();
         }
 
         public static void SetInt(string key, int value)
-        {
-            Set(key, value);
-        }
-
-        public static void SetFloat(string key, float value)
         {
             Set(key, value);
         }
@@ -183,33 +166,6 @@ namespace UnityEngine
                 throw new ArgumentNullException("key");
             Values()[key] = value;
             Write();
-        }
-
-        public static int GetInt(string key)
-        {
-            return GetInt(key, 0);
-        }
-
-        public static int GetInt(string key, int defaultValue)
-        {
-            object v;
-            return key != null && Values().TryGetValue(key, out v) && v is int ? (int)v : defaultValue;
-        }
-
-        public static float GetFloat(string key)
-        {
-            return GetFloat(key, 0f);
-        }
-
-        public static float GetFloat(string key, float defaultValue)
-        {
-            object v;
-            return key != null && Values().TryGetValue(key, out v) && v is float ? (float)v : defaultValue;
-        }
-
-        public static string GetString(string key)
-        {
-            return GetString(key, "");
         }
 
         public static string GetString(string key, string defaultValue)

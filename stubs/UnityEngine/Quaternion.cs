@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     // Euler angles follow Unity: Euler(x, y, z) rotates z degrees about Z, then x about X, then y about Y
     // (q = qy * qx * qz), and eulerAngles gives each angle in [0, 360).
-    public struct Quaternion : IEquatable<Quaternion>
+    public struct Quaternion
     {
         public const float kEpsilon = 0.000001f;
 
@@ -28,21 +28,6 @@ namespace UnityEngine
         {
             get { return ToEuler(this); }
             set { this = Euler(value); }
-        }
-
-        public Quaternion normalized { get { return Normalize(this); } }
-
-        public void Set(float newX, float newY, float newZ, float newW)
-        {
-            x = newX;
-            y = newY;
-            z = newZ;
-            w = newW;
-        }
-
-        public void Normalize()
-        {
-            this = Normalize(this);
         }
 
         public static Quaternion Normalize(Quaternion q)
@@ -138,24 +123,6 @@ namespace UnityEngine
             return new Quaternion((float)(axis.x * s), (float)(axis.y * s), (float)(axis.z * s), (float)Math.Cos(half));
         }
 
-        public void ToAngleAxis(out float angle, out Vector3 axis)
-        {
-            Quaternion q = Normalize(this);
-            if (q.w < 0f)
-                q = new Quaternion(-q.x, -q.y, -q.z, -q.w);
-            angle = 2f * (float)Math.Acos(Math.Min(1.0, (double)q.w)) * Mathf.Rad2Deg;
-            double s = Math.Sqrt(Math.Max(0.0, 1.0 - (double)q.w * q.w));
-            if (s < 1e-6)
-                axis = new Vector3(1f, 0f, 0f);
-            else
-                axis = new Vector3((float)(q.x / s), (float)(q.y / s), (float)(q.z / s));
-        }
-
-        public static Quaternion LookRotation(Vector3 forward)
-        {
-            return LookRotation(forward, Vector3.up);
-        }
-
         // Z points along forward, Y as close to upwards as it can be. A zero forward gives identity; an up
         // parallel to forward gives the shortest turn from Vector3.forward.
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
@@ -249,69 +216,6 @@ namespace UnityEngine
             return new Quaternion(-rotation.x / n, -rotation.y / n, -rotation.z / n, rotation.w / n);
         }
 
-        static bool IsEqualUsingDot(float dot)
-        {
-            return dot > 1.0f - kEpsilon;
-        }
-
-        public static float Angle(Quaternion a, Quaternion b)
-        {
-            float dot = Math.Min(Math.Abs(Dot(a, b)), 1.0f);
-            return IsEqualUsingDot(dot) ? 0.0f : (float)Math.Acos(dot) * 2.0f * Mathf.Rad2Deg;
-        }
-
-        public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-        {
-            return LerpUnclamped(a, b, Mathf.Clamp01(t));
-        }
-
-        public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
-        {
-            if (Dot(a, b) < 0f)
-                b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-            return Normalize(new Quaternion(
-                a.x + (b.x - a.x) * t,
-                a.y + (b.y - a.y) * t,
-                a.z + (b.z - a.z) * t,
-                a.w + (b.w - a.w) * t));
-        }
-
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-        {
-            return SlerpUnclamped(a, b, Mathf.Clamp01(t));
-        }
-
-        public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
-        {
-            a = Normalize(a);
-            b = Normalize(b);
-            double dot = Dot(a, b);
-            if (dot < 0.0)
-            {
-                b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-                dot = -dot;
-            }
-            if (dot > 0.9995)
-                return LerpUnclamped(a, b, t);
-            double theta = Math.Acos(Math.Min(dot, 1.0));
-            double sinTheta = Math.Sin(theta);
-            double wa = Math.Sin((1.0 - t) * theta) / sinTheta;
-            double wb = Math.Sin(t * theta) / sinTheta;
-            return Normalize(new Quaternion(
-                (float)(wa * a.x + wb * b.x),
-                (float)(wa * a.y + wb * b.y),
-                (float)(wa * a.z + wb * b.z),
-                (float)(wa * a.w + wb * b.w)));
-        }
-
-        public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-        {
-            float angle = Angle(from, to);
-            if (angle == 0f)
-                return to;
-            return SlerpUnclamped(from, to, Math.Min(1f, maxDegreesDelta / angle));
-        }
-
         public static Quaternion operator *(Quaternion lhs, Quaternion rhs)
         {
             return new Quaternion(
@@ -341,37 +245,6 @@ namespace UnityEngine
             res.y = (xy + wz) * point.x + (1f - (xx + zz)) * point.y + (yz - wx) * point.z;
             res.z = (xz - wy) * point.x + (yz + wx) * point.y + (1f - (xx + yy)) * point.z;
             return res;
-        }
-
-        // Unity's rule: the same rotation when the dot product is within 1e-6 of 1.
-        public static bool operator ==(Quaternion lhs, Quaternion rhs)
-        {
-            return IsEqualUsingDot(Dot(lhs, rhs));
-        }
-
-        public static bool operator !=(Quaternion lhs, Quaternion rhs)
-        {
-            return !(lhs == rhs);
-        }
-
-        public bool Equals(Quaternion other)
-        {
-            return x == other.x && y == other.y && z == other.z && w == other.w;
-        }
-
-        public override bool Equals(object other)
-        {
-            return other is Quaternion && Equals((Quaternion)other);
-        }
-
-        public override int GetHashCode()
-        {
-            return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
-        }
-
-        public override string ToString()
-        {
-            return "(" + Vector3.Format(x, "F1") + ", " + Vector3.Format(y, "F1") + ", " + Vector3.Format(z, "F1") + ", " + Vector3.Format(w, "F1") + ")";
         }
     }
 }

@@ -1,6 +1,4 @@
 // Stand-in for Unity's UnityEngine.Ray, written for this project.
-using System.Globalization;
-
 namespace UnityEngine
 {
     public struct Ray
@@ -25,16 +23,6 @@ namespace UnityEngine
         {
             get { return m_Direction; }
             set { m_Direction = value.normalized; }
-        }
-
-        public Vector3 GetPoint(float distance)
-        {
-            return m_Origin + m_Direction * distance;
-        }
-
-        public override string ToString()
-        {
-            return "Origin: " + m_Origin.ToString() + ", Dir: " + m_Direction.ToString();
         }
     }
 }

@@ -26,24 +26,6 @@ namespace UnityEngine
             set { m_SizeDelta = value; }
         }
 
-        public Vector2 anchorMin
-        {
-            get { return m_AnchorMin; }
-            set { m_AnchorMin = value; }
-        }
-
-        public Vector2 anchorMax
-        {
-            get { return m_AnchorMax; }
-            set { m_AnchorMax = value; }
-        }
-
-        public Vector2 pivot
-        {
-            get { return m_Pivot; }
-            set { m_Pivot = value; }
-        }
-
         // Width and height come from sizeDelta (the stand-in keeps no layout of the parent).
         public Rect rect
         {
@@ -52,17 +34,6 @@ namespace UnityEngine
                 float w = m_SizeDelta.x;
                 float h = m_SizeDelta.y;
                 return new Rect(-m_Pivot.x * w, -m_Pivot.y * h, w, h);
-            }
-        }
-
-        public Vector2 offsetMin
-        {
-            get { return anchoredPosition - Vector2.Scale(m_SizeDelta, m_Pivot); }
-            set
-            {
-                Vector2 offset = value - offsetMin;
-                m_SizeDelta -= offset;
-                anchoredPosition += Vector2.Scale(offset, Vector2.one - m_Pivot);
             }
         }
 

@@ -1,14 +1,12 @@
-// Stand-in for Unity's UnityEngine.RenderTexture: keeps its settings and created state; nothing is rendered into it.
+// Stand-in for Unity's UnityEngine.RenderTexture: keeps its settings; nothing is rendered into it.
 namespace UnityEngine
 {
     public class RenderTexture : Texture
     {
         private int m_Depth;
-        private RenderTextureFormat m_Format;
         private int m_AntiAliasing = 1;
         private bool m_AutoGenerateMips = true;
         private bool m_UseMipMap;
-        private bool m_Created;
 
         // Not Unity's: a blank placeholder for a render texture named in a scene or resource file.
         private RenderTexture()
@@ -20,23 +18,12 @@ namespace UnityEngine
             this.width = width;
             this.height = height;
             m_Depth = depth;
-            m_Format = format;
-        }
-
-        public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default)
-        {
         }
 
         public int depth
         {
             get { return m_Depth; }
             set { m_Depth = value; }
-        }
-
-        public RenderTextureFormat format
-        {
-            get { return m_Format; }
-            set { m_Format = value; }
         }
 
         public int antiAliasing
@@ -59,18 +46,12 @@ namespace UnityEngine
 
         public bool Create()
         {
-            m_Created = true;
             return true;
         }
 
+        // Nothing is allocated, so there is nothing to release.
         public void Release()
         {
-            m_Created = false;
-        }
-
-        public bool IsCreated()
-        {
-            return m_Created;
         }
 
         // Nothing is rendered, so there are no contents to discard; the texture stays created.

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Renderer: keeps enabled, materials and probe settings; draws nothing.
+// Stand-in for Unity's UnityEngine.Renderer: keeps enabled, material and probe settings; draws nothing.
 using System;
 using UnityEngine.Rendering;
 
@@ -15,7 +15,7 @@ namespace UnityEngine
         [SerializeField]
         private ReflectionProbeUsage m_ReflectionProbeUsage = ReflectionProbeUsage.BlendProbes;
 
-        // Whether m_Materials are this renderer's own "(Instance)" copies, made by `material`/`materials`; a copy
+        // Whether m_Materials are this renderer's own "(Instance)" copies, made by `material`; a copy
         // made by Instantiate does not own them and makes its own on first use (as Unity).
         [NonSerialized]
         private bool m_Instanced;
@@ -38,16 +38,6 @@ namespace UnityEngine
             }
         }
 
-        public Material[] sharedMaterials
-        {
-            get { return (Material[])m_Materials.Clone(); }
-            set
-            {
-                m_Materials = value != null ? (Material[])value.Clone() : new Material[0];
-                m_Instanced = false;
-            }
-        }
-
         // As Unity: the first use copies the shared materials into this renderer's own instances.
         public Material material
         {
@@ -61,16 +51,6 @@ namespace UnityEngine
                 sharedMaterial = value;
                 m_Instanced = m_Materials.Length == 1;
             }
-        }
-
-        public Material[] materials
-        {
-            get
-            {
-                Instance();
-                return (Material[])m_Materials.Clone();
-            }
-            set { sharedMaterials = value; }
         }
 
         public bool useLightProbes

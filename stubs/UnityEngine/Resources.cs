@@ -13,11 +13,6 @@ namespace UnityEngine
         private static readonly Dictionary<string, Object> s_Placeholders = new Dictionary<string, Object>();
         private static readonly HashSet<string> s_ResourceKeys = new HashSet<string> { "type", "fields" };
 
-        public static Object Load(string path)
-        {
-            return Load(path, typeof(Object));
-        }
-
         public static T Load<T>(string path) where T : Object
         {
             return (T)Load(path, typeof(T));
@@ -43,11 +38,6 @@ namespace UnityEngine
             for (int i = 0; i < all.Length; i++)
                 result[i] = (T)all[i];
             return result;
-        }
-
-        public static Object[] LoadAll(string path)
-        {
-            return LoadAll(path, typeof(Object));
         }
 
         // Every resource of that type in the folder and its subfolders ("" = all), in path order.

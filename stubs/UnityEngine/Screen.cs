@@ -20,17 +20,5 @@ namespace UnityEngine
             get { return s_SleepTimeout; }
             set { s_SleepTimeout = value; }
         }
-
-        public static Resolution currentResolution
-        {
-            get
-            {
-                Resolution r = new Resolution();
-                r.width = 1280;
-                r.height = 720;
-                r.refreshRate = 60;
-                return r;
-            }
-        }
     }
 }

@@ -36,17 +36,6 @@ namespace UnityEngine
             get { return s_UnscaledDeltaTime; }
         }
 
-        public static float fixedTime
-        {
-            get { return s_FixedTime; }
-        }
-
-        public static float fixedDeltaTime
-        {
-            get { return s_FixedDeltaTime; }
-            set { s_FixedDeltaTime = value > 0.0001f ? value : 0.0001f; }
-        }
-
         public static float timeScale
         {
             get { return s_TimeScale; }
@@ -56,11 +45,6 @@ namespace UnityEngine
         public static int frameCount
         {
             get { return s_FrameCount; }
-        }
-
-        public static float realtimeSinceStartup
-        {
-            get { return s_Realtime; }
         }
 
         // Not Unity's: one frame of the host's clock.

@@ -24,17 +24,6 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public Transform root
-        {
-            get
-            {
-                Transform t = this;
-                while (t.m_Parent != null)
-                    t = t.m_Parent;
-                return t;
-            }
-        }
-
         public int childCount
         {
             get { return m_Children.Count; }
@@ -138,30 +127,6 @@ namespace UnityEngine
             return m_Parent == null ? Lifecycle.RootSiblingIndex(this) : m_Parent.m_Children.IndexOf(this);
         }
 
-        public void SetSiblingIndex(int index)
-        {
-            if (m_Parent == null)
-                return;
-            List<Transform> list = m_Parent.m_Children;
-            list.Remove(this);
-            if (index < 0)
-                index = 0;
-            if (index > list.Count)
-                index = list.Count;
-            list.Insert(index, this);
-        }
-
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
-        }
-
-        public void SetAsLastSibling()
-        {
-            if (m_Parent != null)
-                SetSiblingIndex(m_Parent.m_Children.Count);
-        }
-
         public Vector3 localPosition
         {
             get { return m_LocalPosition; }
@@ -242,11 +207,6 @@ namespace UnityEngine
             }
         }
 
-        public Matrix4x4 worldToLocalMatrix
-        {
-            get { return localToWorldMatrix.inverse; }
-        }
-
         public Vector3 TransformPoint(Vector3 p)
         {
             Vector3 r = m_LocalRotation * Vector3.Scale(m_LocalScale, p) + m_LocalPosition;
@@ -265,34 +225,10 @@ namespace UnityEngine
             return rotation * d;
         }
 
-        public Vector3 InverseTransformDirection(Vector3 d)
-        {
-            return Quaternion.Inverse(rotation) * d;
-        }
-
-        public Vector3 TransformVector(Vector3 v)
-        {
-            Vector3 r = m_LocalRotation * Vector3.Scale(m_LocalScale, v);
-            return m_Parent == null ? r : m_Parent.TransformVector(r);
-        }
-
-        public Vector3 InverseTransformVector(Vector3 v)
-        {
-            Vector3 q = m_Parent == null ? v : m_Parent.InverseTransformVector(v);
-            Vector3 r = Quaternion.Inverse(m_LocalRotation) * q;
-            return new Vector3(Div(r.x, m_LocalScale.x), Div(r.y, m_LocalScale.y), Div(r.z, m_LocalScale.z));
-        }
-
         public void LookAt(Transform target)
         {
             if (target != null)
                 LookAt(target.position, Vector3.up);
-        }
-
-        public void LookAt(Transform target, Vector3 worldUp)
-        {
-            if (target != null)
-                LookAt(target.position, worldUp);
         }
 
         public void LookAt(Vector3 worldPosition)
@@ -306,30 +242,6 @@ namespace UnityEngine
             if (dir.sqrMagnitude < 1e-12f)
                 return;
             rotation = Quaternion.LookRotation(dir, worldUp);
-        }
-
-        public void Rotate(Vector3 eulers)
-        {
-            Rotate(eulers, Space.Self);
-        }
-
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            Quaternion q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self)
-                localRotation = m_LocalRotation * q;
-            else
-                rotation = q * rotation;
-        }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle)
-        {
-            Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
-        }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo)
-        {
-            Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
         }
 
         public void Rotate(Vector3 axis, float angle)

@@ -10,15 +10,5 @@ namespace UnityEngine.EventSystems
         {
             m_EventSystem = eventSystem;
         }
-
-        public GameObject selectedObject
-        {
-            get { return m_EventSystem != null ? m_EventSystem.currentSelectedGameObject : null; }
-            set
-            {
-                if (m_EventSystem != null)
-                    m_EventSystem.SetSelectedGameObject(value);
-            }
-        }
     }
 }

@@ -9,6 +9,5 @@ namespace UnityEngine.EventSystems
         }
 
         public int pointerId { get; set; }
-        public Vector2 position { get; set; }
     }
 }

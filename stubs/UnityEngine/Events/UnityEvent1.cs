@@ -28,13 +28,6 @@ namespace UnityEngine.Events
             listeners.Add(call);
         }
 
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            int index = listeners.IndexOf(call);
-            if (index >= 0)
-                listeners.RemoveAt(index);
-        }
-
         public void RemoveAllListeners()
         {
             listeners.Clear();

@@ -5,7 +5,6 @@ namespace UnityEngine.Rendering
     {
         Off = 0,
         BlendProbes = 1,
-        BlendProbesAndSkybox = 2,
         Simple = 3
     }
 }

@@ -27,15 +27,6 @@ namespace UnityEngine.SceneManagement
             }
         }
 
-        public string path
-        {
-            get
-            {
-                SceneManager.SceneData data = SceneManager.Find(m_Handle);
-                return data != null ? data.path : null;
-            }
-        }
-
         public bool isLoaded
         {
             get
@@ -43,11 +34,6 @@ namespace UnityEngine.SceneManagement
                 SceneManager.SceneData data = SceneManager.Find(m_Handle);
                 return data != null && data.isLoaded;
             }
-        }
-
-        public int rootCount
-        {
-            get { return GetRootGameObjects().Length; }
         }
 
         public bool IsValid()
@@ -70,26 +56,6 @@ namespace UnityEngine.SceneManagement
             if (data == null || !data.isLoaded)
                 return;
             rootGameObjects.AddRange(SceneManager.RootsOf(data));
-        }
-
-        public static bool operator ==(Scene lhs, Scene rhs)
-        {
-            return lhs.m_Handle == rhs.m_Handle;
-        }
-
-        public static bool operator !=(Scene lhs, Scene rhs)
-        {
-            return lhs.m_Handle != rhs.m_Handle;
-        }
-
-        public override bool Equals(object other)
-        {
-            return other is Scene && ((Scene)other).m_Handle == m_Handle;
-        }
-
-        public override int GetHashCode()
-        {
-            return m_Handle;
         }
     }
 }

@@ -38,11 +38,6 @@ namespace UnityEngine.SceneManagement
             get { return s_Loaded.Count; }
         }
 
-        public static Scene GetActiveScene()
-        {
-            return new Scene(ActiveData().handle);
-        }
-
         public static bool SetActiveScene(Scene scene)
         {
             SceneData data = Find(scene.handle);
@@ -81,22 +76,12 @@ namespace UnityEngine.SceneManagement
             Load(sceneName, file, mode);
         }
 
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            return LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        }
-
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             SceneFilePath(sceneName);
             PendingOperation pending = new PendingOperation { operation = new AsyncOperation(), loadName = sceneName, mode = mode };
             s_Pending.Add(pending);
             return pending.operation;
-        }
-
-        public static AsyncOperation UnloadSceneAsync(string sceneName)
-        {
-            return UnloadSceneAsync(GetSceneByName(sceneName));
         }
 
         // As Unity: null (with a warning) for a scene that is not loaded or is the last one loaded.

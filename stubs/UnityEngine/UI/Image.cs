@@ -3,18 +3,8 @@ namespace UnityEngine.UI
 {
     public class Image : MaskableGraphic
     {
-        public enum Type
-        {
-            Simple = 0,
-            Sliced = 1,
-            Tiled = 2,
-            Filled = 3
-        }
-
         [SerializeField]
         private Sprite m_Sprite;
-        [SerializeField]
-        private Type m_Type = Type.Simple;
         [SerializeField]
         private float m_FillAmount = 1f;
 
@@ -22,12 +12,6 @@ namespace UnityEngine.UI
         {
             get { return m_Sprite; }
             set { m_Sprite = value; }
-        }
-
-        public Type type
-        {
-            get { return m_Type; }
-            set { m_Type = value; }
         }
 
         // Clamped to 0..1 as Unity does.

@@ -8,12 +8,6 @@ namespace UnityEngine.UI
         [SerializeField]
         private bool m_Interactable = true;
 
-        public bool interactable
-        {
-            get { return m_Interactable; }
-            set { m_Interactable = value; }
-        }
-
         // As Unity: false when a CanvasGroup above (up to one that ignores its parents) is not interactable.
         public virtual bool IsInteractable()
         {

@@ -22,42 +22,6 @@ namespace UnityEngine.UI
         [SerializeField]
         private SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public SliderEvent onValueChanged
-        {
-            get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
-        }
-
-        public float minValue
-        {
-            get { return m_MinValue; }
-            set
-            {
-                m_MinValue = value;
-                Set(m_Value);
-            }
-        }
-
-        public float maxValue
-        {
-            get { return m_MaxValue; }
-            set
-            {
-                m_MaxValue = value;
-                Set(m_Value);
-            }
-        }
-
-        public bool wholeNumbers
-        {
-            get { return m_WholeNumbers; }
-            set
-            {
-                m_WholeNumbers = value;
-                Set(m_Value);
-            }
-        }
-
         public virtual float value
         {
             get { return ClampValue(m_Value); }
