@@ -368,6 +368,15 @@ namespace UnityEngine
             }
         }
 
+        public static void SendPause(bool paused)
+        {
+            foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+            {
+                if (!mb.m_Destroyed && mb.m_Awoken)
+                    Messages.Invoke(mb, Messages.Table(mb).OnApplicationPause, new object[] { paused });
+            }
+        }
+
         // Application.Quit: OnApplicationQuit, then every object is destroyed.
         public static void QuitAll()
         {
