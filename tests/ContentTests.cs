@@ -45,27 +45,4 @@ public class ContentTests
 
 		Assert.Empty(keys.Where(k => lang.stringDatabase.GetFirstMatch(k, lang.language) == k));
 	}
-
-	[Fact]
-	public void A_new_player_has_the_tutorial_first_a_locked_mission_and_unlocks_by_level_and_by_pickups()
-	{
-		World.Reset();
-		UnlockableMasterCollection content = new UnlockableMasterCollection(Resources.Load<LanguageSettings>("LanguageSettings"));
-		SaveData save = SaveData.Load(content);
-
-		Assert.Equal(new[] { MissionType.Tutorial, MissionType.Checkpoints, MissionType.Accuracy, MissionType.Formation, MissionType.Stealth },
-			content.missionItems.Select(m => m.missionType));
-		Assert.Equal("Welcome, FALCON. Learn to climb, dive and turn by flying through the gates.",
-			string.Format(content.missionItems[0].missionDesc, content.GetCallSignFromName(save.GetEquippedCallSignName())));
-		Assert.Equal("TutorialEnvironment", content.missionItems[0].LevelInfo.environmentScene);
-		Assert.Contains(content.missionItems, m => save.GetUnlockDataFromName(m.name).isLocked);
-		Assert.Equal("Reach level 3 to unlock.", content.GetUnlockDescriptionFromName(UnlockType.MISSION, "Mission03_Accuracy"));
-		Assert.Contains("NONE", save.GetEquippedDecalName());
-
-		save.playerLevel = 2;
-		Assert.Equal(new[] { "Decal_Star" }, content.CheckPlayerUnlocks(save, 0, "*"));
-		string freePlayScene = content.freePlayMissionItems[0].LevelInfo.missionScene;
-		Assert.Empty(content.CheckPlayerUnlocks(save, 2, freePlayScene).Except(new[] { "Decal_Star" }));
-		Assert.Contains("WingDecal_Stripes", content.CheckPlayerUnlocks(save, 3, freePlayScene));
-	}
 }

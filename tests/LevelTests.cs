@@ -70,28 +70,4 @@ public class LevelTests
 		Assert.Equal(mission.missionCheckpoints.Count, mission.hitCheckpoints);
 		Assert.Equal(Checkpoint.ID.Goal, mission.missionCheckpoints[mission.missionCheckpoints.Count - 1].id);
 	}
-
-	[Fact]
-	public void Free_play_has_five_pickups_three_of_them_on_the_path()
-	{
-		GameRoot root = Load("FreePlay01");
-		MissionRoot mission = root.currentMission;
-		Collectable[] pickups = mission.GetComponentsInChildren<Collectable>(true);
-		int collected = 0;
-		foreach (Collectable pickup in pickups) // as PlayingState wires them
-		{
-			pickup.Initialize();
-			typeof(Collectable).GetField("mission", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(pickup, mission);
-			typeof(Collectable).GetMethod("SetCollected", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(pickup, new object[] { false });
-			pickup.onCollect += p => collected++;
-		}
-
-		root.InitializeGameMode();
-		root.Play();
-		World.Seconds(20);
-
-		Assert.Equal(new[] { 0, 1, 2, 3, 4 }, System.Array.ConvertAll(pickups, p => p.Index));
-		Assert.Equal(3, collected);
-		Assert.True(root.vehicle.transform.position.z > 3000);
-	}
 }

@@ -68,9 +68,9 @@ namespace UnityEngine
         }
 
         // Not Unity's: run by the frame loop after each FixedUpdate step. Pairs of live colliders of which at least one
-        // has a Rigidbody (not the same one) and that overlap get OnTriggerEnter(other) on both sides when they start
-        // to overlap, and OnTriggerExit(other) when they stop, or when one is disabled, deactivated or destroyed. The
-        // message goes to the scripts on the collider's object and on its Rigidbody's object.
+        // has a Rigidbody (not the same one) and one is a trigger get OnTriggerEnter(other) on both sides when they
+        // start to overlap, and OnTriggerExit(other) when they stop, or when one is disabled, deactivated or destroyed.
+        // The message goes to the scripts on the collider's object and on its Rigidbody's object.
         internal static void StepTriggers()
         {
             List<Collider> live = LiveColliders();
@@ -84,6 +84,8 @@ namespace UnityEngine
                 for (int j = i + 1; j < live.Count; j++)
                 {
                     if ((bodies[i] == null && bodies[j] == null) || (bodies[i] != null && bodies[i] == bodies[j]))
+                        continue;
+                    if (!live[i].isTrigger && !live[j].isTrigger)
                         continue;
                     if (live[i].Overlaps(live[j]))
                         now.Add(new Contact { a = live[i], b = live[j] });

@@ -15,13 +15,7 @@ namespace RenvaTra.ChainReactions
 		private bool headHasBegun;
 		private bool isUpdating;
 		private int clearCount;
-
-		public ChainReaction()
-		{
-			timeProvider = new ScaledTimeProvider();
-		}
-
-		public ITimeProvider timeProvider { get; set; }
+		private readonly ITimeProvider timeProvider = new ScaledTimeProvider();
 
 		public void AddAction(Action pAction)
 		{
@@ -38,7 +32,7 @@ namespace RenvaTra.ChainReactions
 			Add(new ChainReactionEnumerable(pEnumerable));
 		}
 
-		public void Add(IChainReactionEvent pEvent)
+		private void Add(IChainReactionEvent pEvent)
 		{
 			pEvent.timeProvider = timeProvider;
 			IChainReactionTimeEvent timeEvent = pEvent as IChainReactionTimeEvent;

@@ -38,7 +38,7 @@ namespace RenvaTra.ViewCollections
         {
             List<string> FailureStrings = new List<string>();
 
-            if (missionType == MissionType.Waypoint || missionType == MissionType.Accuracy)
+            if (missionType == MissionType.Waypoint)
             {
                 FailureStrings = langSettings.stringDatabase.GetAllMatches(WaypointFailureString, langSettings.language).CreateList();
             }

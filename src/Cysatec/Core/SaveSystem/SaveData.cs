@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Text.Json.Serialization;
 using UnityEngine;
 using Cysatec.Core.Experience;
 using Cysatec.Core.Unlockables;
@@ -20,12 +19,9 @@ namespace Cysatec.Core.SaveSystem
 		public int playerXP;
 		public int playerLevel = ExperienceHelepers.MinLevel;
 
-		[JsonInclude]
-		string selectedMission = string.Empty;
-		[JsonInclude]
-		List<MissionData> missions = new List<MissionData>();
-		[JsonInclude]
-		List<EquippableData> equippables = new List<EquippableData>();
+		public string selectedMission = string.Empty;
+		public List<MissionData> missions = new List<MissionData>();
+		public List<EquippableData> equippables = new List<EquippableData>();
 
 		/// <summary>
 		/// The kept progress (a new player's on the first start), brought in step with the collection and kept.

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Text.Json.Serialization;
 using UnityEngine;
 
 namespace Cysatec.Core.SaveSystem
@@ -11,8 +10,7 @@ namespace Cysatec.Core.SaveSystem
 	{
 		const string prefsKey = "SaveDataCollectables";
 
-		[JsonInclude]
-		Dictionary<string, int[]> levels = new Dictionary<string, int[]>();
+		public Dictionary<string, int[]> levels = new Dictionary<string, int[]>();
 
 		/// <summary>
 		/// The kept pickups, or none on the first start.

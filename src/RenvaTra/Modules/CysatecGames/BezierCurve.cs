@@ -24,7 +24,7 @@ namespace RenvaTra.Modules.CysatecGames
         Tutorial,
         FreePlay,
         None,
-        Waypoint
+        Waypoint = Accuracy
     }
 
     /// <summary>
