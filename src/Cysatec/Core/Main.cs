@@ -1,9 +1,9 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using RenvaTra.Applications;
+using RenvaTra.ChainReactions;
 using RenvaTra.InCommon.StateMachines;
 using RenvaTra.StoryTellers;
 using Cysatec.Core.SaveSystem;
@@ -35,10 +35,7 @@ namespace Cysatec.Core
 		private IApplicationState currentState;
 		private IApplicationState requestedState;
 		private IApplicationState preloadingState;
-		private Stack<IEnumerator> preloadSteps = new Stack<IEnumerator>();
-		private AsyncOperation preloadOperation;
-		private int frame;
-		private int preloadResumeFrame;
+		private ChainReaction preload = new ChainReaction();
 
 		void Awake()
 		{
@@ -61,8 +58,6 @@ namespace Cysatec.Core
 
 		void Update()
 		{
-			frame++;
-
 			float unscaledDeltaTime = Time.unscaledDeltaTime;
 			if (unscaledDeltaTime > 0f)
 			{
@@ -72,6 +67,8 @@ namespace Cysatec.Core
 
 			RaiseUpdateTick(Time.deltaTime);
 
+			RunStates();
+			preload.Update();
 			RunStates();
 			if (currentState != null)
 			{
@@ -128,28 +125,14 @@ namespace Cysatec.Core
 			requestedState = state;
 		}
 
+		/// <summary>
+		/// Makes the asked change: a state not yet preloaded first runs its preload routine over the
+		/// next frames (a LoadOperationMessage or null means the next frame), then it is entered.
+		/// </summary>
 		private void RunStates()
 		{
-			while (true)
+			while (preloadingState == null && requestedState != null)
 			{
-				if (preloadingState != null)
-				{
-					if (!StepPreload())
-					{
-						return;
-					}
-					IApplicationState preloaded = preloadingState;
-					preloadingState = null;
-					preloaded.hasBeenPreloaded = true;
-					Enter(preloaded);
-					continue;
-				}
-
-				if (requestedState == null)
-				{
-					return;
-				}
-
 				IApplicationState next = requestedState;
 				requestedState = null;
 				Inject(next);
@@ -161,66 +144,15 @@ namespace Cysatec.Core
 				else
 				{
 					preloadingState = next;
-					preloadSteps.Clear();
-					preloadOperation = null;
-					preloadResumeFrame = frame;
-					IEnumerable routine = next.PreloadRoutine();
-					if (routine != null)
+					preload.AddEnumerable(next.PreloadRoutine());
+					preload.AddAction(delegate
 					{
-						preloadSteps.Push(routine.GetEnumerator());
-					}
+						preloadingState = null;
+						next.hasBeenPreloaded = true;
+						Enter(next);
+					});
 				}
 			}
-		}
-
-		/// <summary>
-		/// Steps the preload routine until it waits: null, a LoadOperationMessage or any other value means
-		/// the next frame, an AsyncOperation waits until it is done, an enumerable is run to its end first.
-		/// Returns true when the routine is over.
-		/// </summary>
-		private bool StepPreload()
-		{
-			while (preloadSteps.Count > 0)
-			{
-				if (frame < preloadResumeFrame)
-				{
-					return false;
-				}
-				if (preloadOperation != null)
-				{
-					if (!preloadOperation.isDone)
-					{
-						return false;
-					}
-					preloadOperation = null;
-				}
-
-				IEnumerator step = preloadSteps.Peek();
-				if (!step.MoveNext())
-				{
-					preloadSteps.Pop();
-					continue;
-				}
-
-				object yielded = step.Current;
-				if (yielded is IEnumerable && !(yielded is string))
-				{
-					preloadSteps.Push(((IEnumerable)yielded).GetEnumerator());
-				}
-				else if (yielded is IEnumerator)
-				{
-					preloadSteps.Push((IEnumerator)yielded);
-				}
-				else if (yielded is AsyncOperation)
-				{
-					preloadOperation = (AsyncOperation)yielded;
-				}
-				else
-				{
-					preloadResumeFrame = frame + 1;
-				}
-			}
-			return true;
 		}
 
 		private void Inject(IApplicationState state)
