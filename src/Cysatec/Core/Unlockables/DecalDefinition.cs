@@ -2,11 +2,11 @@ using UnityEngine;
 
 namespace Cysatec.Core.Unlockables
 {
-	/// <summary>
-	/// A tailfin decal. A name containing "NONE" means no decal.
-	/// </summary>
-	public class DecalDefinition : UnlockableDefinition
-	{
-		public Material DecalMat;
-	}
+    /// <summary>
+    /// A tailfin decal. A name containing "NONE" means no decal.
+    /// </summary>
+    public class DecalDefinition : UnlockableDefinition
+    {
+        public Material DecalMat;
+    }
 }
