@@ -4,7 +4,6 @@ using Cysatec.Core.SaveSystem;
 using RenvaTra.Modules.CysatecGames;
 using RenvaTra.Modules.CysatecGUIs;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 using static StartTests;
@@ -75,7 +74,7 @@ public class MenuTests
 		Material skin = plane.BaseMesh.sharedMaterial;
 
 		Tap("DecalsButton");
-		Drag(1);
+		Swipe(-1);
 		Assert.Equal("Reach level 2 to unlock.", Get<Text>("DescText").text);
 		Assert.Null(GameObject.Find("SelectButton"));
 		Assert.NotNull(GameObject.Find("LockedButton"));
@@ -84,14 +83,14 @@ public class MenuTests
 		Assert.False(plane.TailfinDecalMesh.gameObject.activeSelf);
 
 		Tap("SkinsButton");
-		Drag(1);
+		Swipe(-1);
 		Assert.NotEqual(skin.name, plane.BaseMesh.sharedMaterial.name);
 		Assert.Contains("13", Get<Text>("DescText").text);
 		Tap("BackButton");
 		Assert.Equal(skin.name, plane.BaseMesh.sharedMaterial.name);
 
 		Tap("CallSignButton");
-		Drag(1);
+		Swipe(-1);
 		Assert.Contains("4", Get<Text>("DescText").text);
 		Tap("BackButton");
 		Assert.Equal("FALCON", TextOn("MainMenu", "CallSignText"));
@@ -112,7 +111,7 @@ public class MenuTests
 		foreach (string button in new[] { "DecalsButton", "WingDecalButton", "SkinsButton", "CallSignButton" })
 		{
 			Tap(button);
-			Drag(1);
+			Swipe(-1);
 			Tap("SelectButton");
 			Assert.Equal(new[] { "MainMenu" }, OpenScreens());
 		}
@@ -166,23 +165,5 @@ public class MenuTests
 		Tap("StartButton");
 		Tap("Failplane");
 		World.Seconds(seconds);
-	}
-
-	// A finger drags the open list slowly by that many items (400 pixels apart) to the left and lifts; it snaps to the item.
-	static void Drag(int items)
-	{
-		SnapScrollRect list = Get<SnapScrollRect>("SnapScrollRect");
-		Touch touch = new Touch();
-		for (int i = 0; i <= 100; i++)
-		{
-			touch.position = new Vector2(640f - 4f * items * i, 360f);
-			Input.SetTouches(touch);
-			if (i == 0)
-				list.OnPointerDown(new PointerEventData(EventSystem.current));
-			World.Frames(1);
-		}
-		list.OnPointerUp(new PointerEventData(EventSystem.current));
-		Input.SetTouches();
-		World.Seconds(2f);
 	}
 }

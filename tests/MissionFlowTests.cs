@@ -229,24 +229,6 @@ public class MissionFlowTests
 		Input.SetAcceleration(new Vector3(0f, 0f, -1f));
 	}
 
-	// A slow drag along the mission list by this many items (negative: on to the later ones), then let go.
-	static void Swipe(int items)
-	{
-		SnapScrollRect list = Get<SnapScrollRect>("SnapScrollRect");
-		Vector2 at = new Vector2(640f, 360f);
-		Input.SetTouches(new Touch { position = at });
-		list.OnPointerDown(new PointerEventData(EventSystem.current));
-		for (int i = 0; i < Mathf.Abs(items) * 100; i++)
-		{
-			at.x += Mathf.Sign(items) * 4f;
-			Input.SetTouches(new Touch { position = at });
-			World.Frames(1);
-		}
-		list.OnPointerUp(new PointerEventData(EventSystem.current));
-		Input.SetTouches();
-		World.Seconds(2f);
-	}
-
 	// Runs the game until the screen opens (at most two minutes), tapping the tutorial's overlays away.
 	static void FlyUntil(string screen)
 	{

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using RenvaTra.Modules.CysatecGUIs;
 using RenvaTra.ViewCollections;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -99,6 +100,24 @@ public class StartTests
 		Assert.True(control != null, "no active button named " + name + " on " + string.Join(",", OpenScreens()));
 		((IPointerClickHandler)control).OnPointerClick(new PointerEventData(EventSystem.current));
 		World.Seconds(1f);
+	}
+
+	// A slow drag along the open list by this many items (negative: on to the later ones), then let go.
+	internal static void Swipe(int items)
+	{
+		SnapScrollRect list = Get<SnapScrollRect>("SnapScrollRect");
+		Vector2 at = new Vector2(640f, 360f);
+		Input.SetTouches(new Touch { position = at });
+		list.OnPointerDown(new PointerEventData(EventSystem.current));
+		for (int i = 0; i < Mathf.Abs(items) * 100; i++)
+		{
+			at.x += Mathf.Sign(items) * 4f;
+			Input.SetTouches(new Touch { position = at });
+			World.Frames(1);
+		}
+		list.OnPointerUp(new PointerEventData(EventSystem.current));
+		Input.SetTouches();
+		World.Seconds(2f);
 	}
 
 	internal static T Get<T>(string name) where T : Component
