@@ -48,17 +48,19 @@ public class LevelTests
 
 	[Theory]
 	[InlineData("Mission01_Tutorial", 250f, 250f)]       // five gates dead centre; the Goal scores nothing
-	[InlineData("Mission02_Checkpoints", 9.5f, 10.5f)]   // seconds: 2000 m at 200 m/s
+	[InlineData("Mission02_Checkpoints", 27.5f, 28.5f, 2)] // seconds: 2 laps of 2000 m at 200 m/s, and 7 corners overshot until the wrong-way reset
 	[InlineData("Mission03_Accuracy", 300f, 300f)]       // gates set aside are worth less
 	[InlineData("Mission04_Formation", 0.95f, 1f)]       // mean accuracy of the gates made along the path
 	[InlineData("Mission05_Stealth", 750f, 750f)]        // under the radar: 300 + 9 pillars × 50
-	public void Each_mission_level_is_flown_to_its_goal(string definition, float minScore, float maxScore)
+	public void Each_mission_level_is_flown_to_its_goal(string definition, float minScore, float maxScore, int laps = 1)
 	{
 		GameRoot root = Load(definition);
 		MissionRoot mission = root.currentMission;
 		var completed = new List<MissionCompleteData>();
 		mission.onMissionCompleted += data => completed.Add(data);
 		mission.onMissionFailed += () => Assert.Fail("failed");
+		int lap = 1; // the HUD's LapCurrent: the lap after the last one timed before the Goal
+		mission.onLapUpdate += (done, time) => { if (done > 0 && time > 0f && mission.hitCheckpoints < mission.missionCheckpoints.Count) lap = done + 1; };
 
 		root.InitializeGameMode();
 		root.Play();
@@ -69,5 +71,6 @@ public class LevelTests
 		Assert.InRange(completed[0].score, minScore, maxScore);
 		Assert.Equal(mission.missionCheckpoints.Count, mission.hitCheckpoints);
 		Assert.Equal(Checkpoint.ID.Goal, mission.missionCheckpoints[mission.missionCheckpoints.Count - 1].id);
+		Assert.Equal(laps, lap);
 	}
 }

@@ -96,6 +96,10 @@ public class MissionFlowTests
 		Assert.True(jet.isBoosting);
 		Assert.True(jet.speed > 250f);
 
+		// the untilted jet overshoots the corner: the wrong-way reset puts it on the next leg, its tank empty, until a gate
+		for (int i = 0; i < 600 && (jet.isBoosting || jet.boostTank == 0f); i++)
+			World.Frames(1);
+
 		// the roll button banks the jet hard; a sideways tilt turns it
 		Transform model = jet.transform.Find("Model");
 		((IPointerDownHandler)Get<PointerListener>("RightRoll")).OnPointerDown(new PointerEventData(EventSystem.current));
@@ -151,8 +155,8 @@ public class MissionFlowTests
 		FlyUntil("MissionSuccess");
 		Assert.Equal("#2", TextOn("MissionSuccess", "MissionNumber"));
 		Assert.Equal("TIME", TextOn("MissionSuccess", "ScoreType"));
-		Assert.True(Shown("BadgeSilver"));
-		Assert.Equal("+270", TextOn("MissionSuccess", "ExperienceEarnedText"));
+		Assert.True(Shown("BadgeBronze"));
+		Assert.Equal("+129", TextOn("MissionSuccess", "ExperienceEarnedText"));
 		string time = TextOn("MissionSuccess", "ScoreText");
 
 		// the tally reaches level 2 (the level-up popup), which unlocks the star decal (its popup)
@@ -166,22 +170,22 @@ public class MissionFlowTests
 		Assert.Equal("2", Object.FindObjectsOfType<Transform>().Where(t => t.parent == null)
 			.SelectMany(r => r.GetComponentsInChildren<LevelUpView>(true)).Single().GetComponentsInChildren<Text>(true).Single(t => t.name == "LevelText").text);
 		Assert.Equal("2", TextOn("MissionSuccess", "LevelText"));
-		Assert.Equal("170 / 1500", TextOn("MissionSuccess", "ExperienceText"));
+		Assert.Equal("29 / 1500", TextOn("MissionSuccess", "ExperienceText"));
 		Assert.Equal(new[] { "STAR" }, popups);
 
 		// Retry: the briefing shows the saved best time and badge
 		Tap("RetryButton");
 		Assert.Equal(time, TextOn("MissionBriefing", "BestScoreValue"));
-		Assert.True(Shown("bestBadgeSilver"));
+		Assert.True(Shown("bestBadgeBronze"));
 
 		// Skip ends the tally at once
 		Tap("StartButton");
 		Tap("Failplane");
 		FlyUntil("MissionSuccess");
-		Assert.NotEqual("440 / 1500", TextOn("MissionSuccess", "ExperienceText"));
+		Assert.NotEqual("158 / 1500", TextOn("MissionSuccess", "ExperienceText"));
 		((IPointerClickHandler)Get<Button>("ButtonSkip")).OnPointerClick(new PointerEventData(EventSystem.current));
 		World.Frames(3);
-		Assert.Equal("440 / 1500", TextOn("MissionSuccess", "ExperienceText"));
+		Assert.Equal("158 / 1500", TextOn("MissionSuccess", "ExperienceText"));
 		Assert.Equal(new[] { "Loading", "MissionSelect" }, TapSeeing("MissionSelectButton"));
 	}
 
