@@ -288,18 +288,6 @@ public class GameModeTests
 	}
 
 	[Fact]
-	public void StealthFailsWhenTheRadarDrainsThePoints()
-	{
-		var f = Game();
-		Mission<StealthMissionRoot>(f, MissionType.Stealth, 4000, new float[,] { { 0, 0 }, { 0, 4000 } },
-			(m, scene) => StealthData(m, 10, 0.01f, new StealthGameMode.AltitudeInfo { minAltitude = -1e6f, maxAltitude = 1e6f, pointDeduction = 1000 }));
-		Play(f, 20);
-
-		Assert.Equal(1, f.failed);
-		Assert.Empty(f.completed);
-	}
-
-	[Fact]
 	public void TutorialRunsItsSegmentsToTheGoal()
 	{
 		var f = Game();

@@ -73,4 +73,32 @@ public class LevelTests
 		Assert.Equal(Checkpoint.ID.Goal, mission.missionCheckpoints[mission.missionCheckpoints.Count - 1].id);
 		Assert.Equal(laps, lap);
 	}
+
+	// Stealth: the jet pitched up climbs through the level's radar bands, seen one by one, until the radar has drained
+	// the points and the mission fails.
+	[Fact]
+	public void A_climb_through_the_stealth_radar_bands_drains_the_points_until_the_mission_fails()
+	{
+		GameRoot root = Load("Mission05_Stealth");
+		MissionRoot mission = root.currentMission;
+		var bands = new List<int>();
+		var scores = new List<float>();
+		bool failed = false;
+		mission.onAltitudeUpdate += (band, ratio) => { if (!bands.Contains(band)) bands.Add(band); };
+		mission.onScoreUpdated += score => scores.Add(score);
+		mission.onMissionFailed += () => failed = true;
+		mission.onMissionCompleted += data => Assert.Fail("completed");
+
+		root.InitializeGameMode();
+		root.Play();
+		root.vehicle.UpdateSensitivity(); // as PlayingState and the calibration tap set them, held level
+		root.vehicle.inputInterface.SetCalibration(-1f, 0f);
+		Input.SetAcceleration(new Vector3(0f, -0.6f, -0.8f));
+		for (int i = 0; i < 60 * 60 && !failed; i++)
+			World.Frames(1);
+
+		Assert.True(failed);
+		Assert.Equal(new[] { 0, 1, 2, 3 }, bands);
+		Assert.Contains(0f, scores);
+	}
 }
