@@ -11,14 +11,16 @@ using Xunit;
 // The game content in Assets/Resources (issue 9), read as Main reads it.
 public class ContentTests
 {
-	// Keys the code looks up by literal (data notes §5) and the failure keys the MissionFailure view is given.
+	// Keys the code looks up by literal (data notes §5), the failure keys the MissionFailure view is given and the keys
+	// of the GUI's fixed labels.
 	static readonly string[] codeKeys = {
 		"Mission.Scoring.Points", "Mission.Scoring.Time", "Mission.Scoring.Accuracy", "Mission.XP.Max",
 		"DecalMenu.Title2", "SkinMenu.Title2", "CallsignMenu.Title2", "WingDecalMenu.Title2", "MissionMenu.Title2",
 		"HUD.ScoreType.Points", "HUD.ScoreType.Accuracy", "HUD.ScoreType.Time",
 		"Info.DetectionLevel0", "Info.DetectionLevel1", "Info.DetectionLevel2", "Info.DetectionLevel3",
 		"Info.FeedbackLevel0", "Info.FeedbackLevel1", "Info.FeedbackLevel2", "Info.FeedbackLevel3", "Info.FeedbackLevel4",
-		"Info.WrongWay", "Info.OutOfBounds", "Mission.Failure.Stealth", "Mission.Failure.Waypoint" };
+		"Info.WrongWay", "Info.OutOfBounds", "Mission.Failure.Stealth", "Mission.Failure.Waypoint",
+		"Info.Loading", "Info.TapToStart", "Info.CheckpointMissed", "Info.GoodJob", "Mission.Scoring.Bonus" };
 
 	[Fact]
 	public void Every_key_of_the_code_and_the_resources_has_an_English_text()

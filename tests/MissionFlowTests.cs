@@ -33,8 +33,19 @@ public class MissionFlowTests
 		Tap("StartButton");
 		Assert.Equal(new[] { "Calibration" }, OpenScreens());
 
-		// the first return (from Pause's Quit) goes to the main menu; Play then opens Mission select
+		// a climb after the first gate misses the second: the missed-gate popup stays up a while; the segment flown
+		// again ends in the good-job popup
 		Tap("Failplane");
+		FlyUntil("FeedbackMessage");
+		Input.SetAcceleration(new Vector3(0f, -0.5f, -0.87f));
+		World.Seconds(0.6f);
+		Input.SetAcceleration(new Vector3(0f, 0f, -1f));
+		FlyUntil("CheckpointMissed");
+		Assert.InRange(FramesOpen("CheckpointMissed"), 60, 100);
+		FlyUntil("GoodJob");
+		Assert.InRange(FramesOpen("GoodJob"), 60, 100);
+
+		// the first return (from Pause's Quit) goes to the main menu; Play then opens Mission select
 		FlyUntil("HUD");
 		Tap("PauseButton");
 		Assert.Equal(new[] { "Loading", "MainMenu" }, TapSeeing("QuitButton"));
@@ -159,16 +170,25 @@ public class MissionFlowTests
 		Assert.Equal("+129", TextOn("MissionSuccess", "ExperienceEarnedText"));
 		string time = TextOn("MissionSuccess", "ScoreText");
 
-		// the tally reaches level 2 (the level-up popup), which unlocks the star decal (its popup)
+		// the tally reaches level 2: the level-up popup stays up until its skip goes on with the tally, and the star
+		// decal's unlock pops up
 		List<string> popups = new List<string>();
+		bool skipped = false;
 		for (int i = 0; i < 600; i++)
 		{
 			World.Frames(1);
 			if (OpenScreens().Contains("Unlock") && !popups.Contains(TextOn("Unlock", "UnlockName")))
 				popups.Add(TextOn("Unlock", "UnlockName"));
+			if (OpenScreens().Contains("LevelUp") && !skipped)
+			{
+				Assert.Equal("2", TextOn("LevelUp", "LevelText"));
+				World.Seconds(1f);
+				((IPointerClickHandler)Object.FindObjectOfType<LevelUpView>().GetComponentInChildren<Button>()).OnPointerClick(new PointerEventData(EventSystem.current));
+				Assert.DoesNotContain("LevelUp", OpenScreens());
+				skipped = true;
+			}
 		}
-		Assert.Equal("2", Object.FindObjectsOfType<Transform>().Where(t => t.parent == null)
-			.SelectMany(r => r.GetComponentsInChildren<LevelUpView>(true)).Single().GetComponentsInChildren<Text>(true).Single(t => t.name == "LevelText").text);
+		Assert.True(skipped);
 		Assert.Equal("2", TextOn("MissionSuccess", "LevelText"));
 		Assert.Equal("29 / 1500", TextOn("MissionSuccess", "ExperienceText"));
 		Assert.Equal(new[] { "STAR" }, popups);
@@ -243,6 +263,15 @@ public class MissionFlowTests
 			World.Frames(1);
 		}
 		Assert.Contains(screen, OpenScreens());
+	}
+
+	// Runs the game while the screen stays open (at most ten seconds); returns for how many frames.
+	static int FramesOpen(string screen)
+	{
+		int frames = 0;
+		for (; frames < 600 && OpenScreens().Contains(screen); frames++)
+			World.Frames(1);
+		return frames;
 	}
 
 	// A tap; returns the screens open over the next two seconds, in the order they opened.

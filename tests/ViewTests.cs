@@ -69,13 +69,6 @@ public class ViewTests
 		view.Hide(true, null);
 		view.Hide(false, () => log.Add("again"));   // repeated hide: still one callback each
 		Assert.False(view.gameObject.activeSelf);
-
-		// LevelUp's chain: show, then hide on completion; a skip (a second hide) doesn't run the tally twice.
-		int tally = 0;
-		view.Show(false, () => view.Hide(false, () => tally++));
-		view.Hide(false, null);
-		World.Frames(3);
-		Assert.Equal(1, tally);
 		Assert.Equal(new[] { "hidden-hide", "shown:True", "hidden:False", "again" }, log);
 	}
 
