@@ -1,6 +1,5 @@
 using System.Linq;
 using Cysatec.Core;
-using Cysatec.Core.SaveSystem;
 using RenvaTra.Modules.CysatecGames;
 using RenvaTra.Modules.CysatecGUIs;
 using UnityEngine;
@@ -100,9 +99,8 @@ public class MenuTests
 	public void Each_customisation_equipped_is_kept_over_a_restart()
 	{
 		World.Reset();
-		SaveData topLevel = new SaveData();
-		topLevel.playerLevel = 13;
-		topLevel.Sync(null);
+		PlayerPrefs.SetString("SaveData", "{\"playerLevel\":13}");
+		PlayerPrefs.Save();
 		Boot();
 		FlyFreePlay(30f);
 		Tap("PauseButton");

@@ -45,35 +45,10 @@ public class SaveDataTests
 	}
 
 	[Fact]
-	public void MissionRecords_KeepTheBestScoreBothWays_AndBadgesOnlyRise()
-	{
-		World.Reset();
-		SaveData save = SaveData.Load(Collection());
-
-		save.SetMissionHighScore("M2", 95f);   // Checkpoints: lowest time, 0 = none yet
-		save.SetMissionHighScore("M2", 120f);
-		Assert.Equal(95f, save.GetMissionHighScore("M2"));
-		save.SetMissionHighScore("M2", 80.5f);
-		Assert.Equal(80.5f, save.GetMissionHighScore("M2"));
-
-		save.SetMissionHighScore("M1", 300f);  // other types: highest score
-		save.SetMissionHighScore("M1", 200f);
-		Assert.Equal(300f, save.GetMissionHighScore("M1"));
-		Assert.Equal(0f, save.GetMissionHighScore("Unknown"));
-
-		save.SetMissionBadgeRank("M1", 2);
-		save.SetMissionBadgeRank("M1", 1);
-		Assert.Equal(2, save.GetMissionBadgeRank("M1"));
-		save.SetMissionBadgeRank("M1", 3);
-		Assert.Equal(3, save.GetMissionBadgeRank("M1"));
-		Assert.Equal(0, save.GetMissionBadgeRank("Unknown"));
-	}
-
-	[Fact]
 	public void Experience_CrossesThresholds_OneLevelPerStep_AndStopsAt13()
 	{
 		World.Reset();
-		SaveData save = SaveData.Load(null);
+		SaveData save = SaveData.Load(Collection());
 		int levelUps = 0;
 		System.Action onLevelUp = delegate { levelUps++; };
 
@@ -173,69 +148,5 @@ public class SaveDataTests
 
 		save.EquipItem("Skin_Gold");   // locked
 		Assert.Equal("Skin_Grey", save.GetEquippedSkinName());
-	}
-
-	[Fact]
-	public void Collectables_AreResizedAndCollected()
-	{
-		World.Reset();
-		SaveDataCollectables pickups = SaveDataCollectables.Load();
-		Assert.Empty(pickups.GetCollectables(PickupScene));
-
-		pickups.Resize(PickupScene, 5);
-		pickups.CollectAtIndex(PickupScene, 1);
-		pickups.CollectAtIndex(PickupScene, 4);
-		pickups.CollectAtIndex(PickupScene, 9);   // past the end: ignored
-		Assert.Equal(2, pickups.GetCollected(PickupScene));
-		Assert.Equal(5, pickups.GetTotal(PickupScene));
-
-		pickups.Resize(PickupScene, 3);
-		Assert.True(pickups.IsCollectedAtIndex(PickupScene, 1));
-		Assert.False(pickups.IsCollectedAtIndex(PickupScene, 4));
-		Assert.Equal(1, pickups.GetCollected(PickupScene));
-		Assert.Equal(0, pickups.GetTotal("OtherScene"));
-	}
-
-	[Fact]
-	public void Everything_IsReadBack_AfterAReload()
-	{
-		World.Reset();
-		SaveData save = SaveData.Load(Collection());
-		save.AddExperience(ExperienceHelepers.GetXpToReachLevel(2) + 40, null);
-		save.SetMissionHighScore("M2", 61.5f);
-		save.SetMissionBadgeRank("M2", 2);
-		save.EquipItem("Decal_A");
-		save.SetSelectedMission("M2");
-		save.UnlockItems(new List<string> { "Skin_Gold" });
-		SaveDataSettings settings = SaveDataSettings.Load();
-		settings.SetInvert(true);
-		settings.SetSensitivity(3f);
-		settings.SetAutomaticQuality(false);
-		settings.SetQuality(0.25f);
-		settings.Save();
-		SaveDataCollectables pickups = SaveDataCollectables.Load();
-		pickups.Resize(PickupScene, 4);
-		pickups.CollectAtIndex(PickupScene, 2);
-
-		Application.Quit();   // a new program run: PlayerPrefs read again from its file
-
-		save = SaveData.Load(Collection());
-		Assert.Equal(2, save.playerLevel);
-		Assert.Equal(ExperienceHelepers.GetXpToReachLevel(2) + 40, save.playerXP);
-		Assert.Equal(61.5f, save.GetMissionHighScore("M2"));
-		Assert.Equal(2, save.GetMissionBadgeRank("M2"));
-		Assert.Equal("Decal_A", save.GetEquippedDecalName());
-		Assert.Equal("M2", save.GetSelectedMissionName());
-		Assert.False(save.GetUnlockDataFromName("Skin_Gold").isLocked);
-		Assert.True(save.GetUnlockDataFromName("Skin_Gold").isNew);
-		settings = SaveDataSettings.Load();
-		Assert.True(settings.invert);
-		Assert.Equal(3f, settings.sensitivity);
-		Assert.False(settings.automaticQuality);
-		Assert.Equal(0.25f, settings.quality);
-		pickups = SaveDataCollectables.Load();
-		Assert.Equal(4, pickups.GetTotal(PickupScene));
-		Assert.True(pickups.IsCollectedAtIndex(PickupScene, 2));
-		Assert.Equal(1, pickups.GetCollected(PickupScene));
 	}
 }

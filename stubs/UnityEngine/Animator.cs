@@ -7,8 +7,6 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         [SerializeField]
-        private RuntimeAnimatorController m_Controller;
-        [SerializeField]
         private AnimatorUpdateMode m_UpdateMode = AnimatorUpdateMode.Normal;
 
         // Not Unity's: the trigger names a scene file declares for this animator's controller, listed by `parameters`.
@@ -25,12 +23,6 @@ namespace UnityEngine
 
         private readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
         private readonly Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
-
-        public RuntimeAnimatorController runtimeAnimatorController
-        {
-            get { return m_Controller; }
-            set { m_Controller = value; }
-        }
 
         public AnimatorUpdateMode updateMode
         {

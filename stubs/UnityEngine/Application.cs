@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Application; RunFrame and SetPaused are the host's (not Unity's).
+// Stand-in for Unity's UnityEngine.Application; RunFrame is the host's (not Unity's).
 using System;
 using System.IO;
 
@@ -38,12 +38,6 @@ namespace UnityEngine
                 s_QuitRequested = false;
                 QuitNow();
             }
-        }
-
-        // Not Unity's: the host sends OnApplicationPause(paused) to every script.
-        public static void SetPaused(bool paused)
-        {
-            Lifecycle.SendPause(paused);
         }
 
         // Ends the program run: OnApplicationQuit, every object and scene destroyed, Time reset, cached resources

@@ -6,7 +6,6 @@ namespace UnityEngine
     {
         private bool m_IsDone;
         private float m_Progress;
-        private bool m_AllowSceneActivation = true;
 
         internal AsyncOperation()
         {
@@ -17,14 +16,7 @@ namespace UnityEngine
             get { return m_IsDone; }
         }
 
-        // As Unity: while false, a load waits at progress 0.9 and the operations queued after it wait too.
-        public bool allowSceneActivation
-        {
-            get { return m_AllowSceneActivation; }
-            set { m_AllowSceneActivation = value; }
-        }
-
-        // Not Unity's: called by SceneManager when the operation has been carried out or is held back.
+        // Not Unity's: called by SceneManager when the operation has been carried out.
         internal void SetProgress(float progress, bool done)
         {
             m_Progress = progress;

@@ -320,7 +320,6 @@ namespace UnityEngine
             {
                 SceneManagement.SceneManager.ProcessPending();
                 Time.Advance(unscaledDeltaTime);
-                Input.BeginFrame();
 
                 foreach (MonoBehaviour mb in s_Behaviours.ToArray())
                 {
@@ -360,20 +359,10 @@ namespace UnityEngine
                 }
 
                 ProcessPendingDestroys();
-                Input.EndFrame();
             }
             finally
             {
                 s_InFrame = false;
-            }
-        }
-
-        public static void SendPause(bool paused)
-        {
-            foreach (MonoBehaviour mb in s_Behaviours.ToArray())
-            {
-                if (!mb.m_Destroyed && mb.m_Awoken)
-                    Messages.Invoke(mb, Messages.Table(mb).OnApplicationPause, new object[] { paused });
             }
         }
 

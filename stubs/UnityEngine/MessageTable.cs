@@ -18,7 +18,6 @@ namespace UnityEngine
         public MethodInfo LateUpdate;
         public MethodInfo FixedUpdate;
         public MethodInfo OnDestroy;
-        public MethodInfo OnApplicationPause;
         public MethodInfo OnApplicationQuit;
 
         public static MessageTable For(Type type)
@@ -36,7 +35,6 @@ namespace UnityEngine
             table.LateUpdate = Find(type, "LateUpdate", none);
             table.FixedUpdate = Find(type, "FixedUpdate", none);
             table.OnDestroy = Find(type, "OnDestroy", none);
-            table.OnApplicationPause = Find(type, "OnApplicationPause", new[] { typeof(bool) });
             table.OnApplicationQuit = Find(type, "OnApplicationQuit", none);
             s_Cache[type] = table;
             return table;

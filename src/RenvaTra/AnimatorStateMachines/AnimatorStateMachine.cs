@@ -92,7 +92,7 @@ namespace RenvaTra.AnimatorStateMachines
 		}
 
 		// The tag must lead somewhere, and the Animator must be playing and in some state:
-		// an Animator without states (as the stand-in's) completes at once.
+		// an Animator whose controller has no states completes at once.
 		private bool CanPlay(string pTag)
 		{
 			if (!HasStateTag(pTag) || !animator.isActiveAndEnabled)

@@ -4,14 +4,12 @@ namespace RenvaTra.Extensions
 {
 	/// <summary>
 	/// Hands out the cards in random order without repeats; when every card has been
-	/// drawn it reshuffles (the first card of a new round is not the last of the old one).
+	/// drawn it reshuffles.
 	/// </summary>
 	public class Deck<T>
 	{
 		private readonly List<T> cards;
 		private readonly List<T> drawPile = new List<T>();
-		private bool hasLast;
-		private T last;
 
 		public Deck(List<T> pCards)
 		{
@@ -33,8 +31,6 @@ namespace RenvaTra.Extensions
 			int top = drawPile.Count - 1;
 			T card = drawPile[top];
 			drawPile.RemoveAt(top);
-			last = card;
-			hasLast = true;
 			return card;
 		}
 
@@ -48,14 +44,6 @@ namespace RenvaTra.Extensions
 				T swap = drawPile[i];
 				drawPile[i] = drawPile[j];
 				drawPile[j] = swap;
-			}
-
-			int top = drawPile.Count - 1;
-			if (hasLast && top > 0 && EqualityComparer<T>.Default.Equals(drawPile[top], last))
-			{
-				T swap = drawPile[top];
-				drawPile[top] = drawPile[0];
-				drawPile[0] = swap;
 			}
 		}
 	}

@@ -9,10 +9,5 @@ namespace RenvaTra.InCommon
 		public bool success;
 		public string message;
 		public UnityEngine.Object source;
-
-		public override string ToString()
-		{
-			return string.Format("{0}: {1}", success ? "OK" : "FAILED", message);
-		}
 	}
 }

@@ -1,7 +1,7 @@
 namespace RenvaTra.ProgrammableResource
 {
 	/// <summary>
-	/// A resource that brings its own inspector hook.
+	/// Marks a programmable resource (see PRScriptableObject).
 	/// </summary>
 	public interface IProgrammableResource
 	{

@@ -104,7 +104,7 @@ namespace UnityEngine.SceneManagement
         }
 
         // Not Unity's: run by the frame loop first thing in a frame; carries out the loads and unloads asked for before
-        // this frame, in order. A load whose allowSceneActivation is false holds back itself and all after it.
+        // this frame, in order.
         internal static void ProcessPending()
         {
             int count = s_Pending.Count;
@@ -114,11 +114,6 @@ namespace UnityEngine.SceneManagement
                 PendingOperation pending = s_Pending[done];
                 if (pending.loadName != null)
                 {
-                    if (!pending.operation.allowSceneActivation)
-                    {
-                        pending.operation.SetProgress(0.9f, false);
-                        break;
-                    }
                     Load(pending.loadName, SceneFilePath(pending.loadName), pending.mode);
                 }
                 else if (pending.unload.isLoaded)

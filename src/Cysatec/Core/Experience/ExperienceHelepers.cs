@@ -48,7 +48,7 @@ namespace Cysatec.Core.Experience
 		/// </summary>
 		public static int GetXpForBadgeLevel(int missionNumber, int badgeLevel, float pointRatio)
 		{
-			float ratio = float.IsNaN(pointRatio) ? minPointRatio : Mathf.Clamp(pointRatio, minPointRatio, maxPointRatio);
+			float ratio = Mathf.Clamp(pointRatio, minPointRatio, maxPointRatio);
 			float badge = badgeFactors[Mathf.Clamp(badgeLevel, 0, badgeFactors.Length - 1)];
 			int mission = Mathf.Max(1, missionNumber);
 			return Mathf.Max(1, Mathf.RoundToInt((baseMissionXP + missionXPStep * mission) * badge * ratio));

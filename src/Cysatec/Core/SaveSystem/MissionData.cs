@@ -1,5 +1,3 @@
-using RenvaTra.Modules.CysatecGames;
-
 namespace Cysatec.Core.SaveSystem
 {
 	/// <summary>
@@ -10,6 +8,5 @@ namespace Cysatec.Core.SaveSystem
 		public float highScore;
 		/// <summary>0 none, 1 bronze, 2 silver, 3 gold.</summary>
 		public int badgeRank;
-		public MissionType missionType = MissionType.None;
 	}
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Cysatec.Core.Experience;
 using Cysatec.Core.Unlockables;
-using RenvaTra.Modules.CysatecGames;
 
 namespace Cysatec.Core.SaveSystem
 {
@@ -41,23 +40,17 @@ namespace Cysatec.Core.SaveSystem
 		/// Gives every unlockable of the collection its entry (unlocked if the player's level already allows it),
 		/// unlocks what the level allows and equips a default item in each category that has none. Kept.
 		/// </summary>
-		public void Sync(UnlockableMasterCollection collection)
+		void Sync(UnlockableMasterCollection collection)
 		{
-			if (selectedMission == null) selectedMission = string.Empty;
-			if (missions == null) missions = new List<MissionData>();
-			if (equippables == null) equippables = new List<EquippableData>();
 			playerLevel = Mathf.Clamp(playerLevel, ExperienceHelepers.MinLevel, ExperienceHelepers.MaxLevel);
 			playerXP = Mathf.Max(playerXP, ExperienceHelepers.GetXpToReachLevel(playerLevel));
 
-			if (collection != null)
-			{
-				SyncMissions(collection.missionItems);
-				SyncMissions(collection.freePlayMissionItems);
-				SyncCategory(collection.decalItems, UnlockType.DECAL, true);
-				SyncCategory(collection.wingDecalItems, UnlockType.WINGDECAL, true);
-				SyncCategory(collection.skinItems, UnlockType.SKIN, false);
-				SyncCategory(collection.callSignItems, UnlockType.CALLSIGN, false);
-			}
+			SyncMissions(collection.missionItems);
+			SyncMissions(collection.freePlayMissionItems);
+			SyncCategory(collection.decalItems, UnlockType.DECAL, true);
+			SyncCategory(collection.wingDecalItems, UnlockType.WINGDECAL, true);
+			SyncCategory(collection.skinItems, UnlockType.SKIN, false);
+			SyncCategory(collection.callSignItems, UnlockType.CALLSIGN, false);
 			Save();
 		}
 
@@ -76,7 +69,6 @@ namespace Cysatec.Core.SaveSystem
 					entry.isLocked = true;
 					missions.Add(entry);
 				}
-				entry.missionType = def.missionType;
 				UnlockByLevel(entry, def);
 			}
 		}
@@ -276,26 +268,14 @@ namespace Cysatec.Core.SaveSystem
 		}
 
 		/// <summary>
-		/// Keeps the score if it is the best: for Checkpoints the lowest time, otherwise the highest score.
+		/// Keeps the mission's best score (the caller decides whether it is better).
 		/// </summary>
 		public void SetMissionHighScore(string missionName, float score)
 		{
 			MissionData mission = GetOrAddMission(missionName);
 			if (mission == null) return;
-			bool better;
-			if (mission.missionType == MissionType.Checkpoints)
-			{
-				better = score > 0f && (mission.highScore == 0f || score < mission.highScore);
-			}
-			else
-			{
-				better = score > mission.highScore;
-			}
-			if (better)
-			{
-				mission.highScore = score;
-				Save();
-			}
+			mission.highScore = score;
+			Save();
 		}
 
 		/// <summary>
@@ -308,18 +288,14 @@ namespace Cysatec.Core.SaveSystem
 		}
 
 		/// <summary>
-		/// Keeps the badge if it is higher than the best one.
+		/// Keeps the mission's best badge (the caller decides whether it is better).
 		/// </summary>
 		public void SetMissionBadgeRank(string missionName, int rank)
 		{
 			MissionData mission = GetOrAddMission(missionName);
 			if (mission == null) return;
-			rank = Mathf.Clamp(rank, 0, 3);
-			if (rank > mission.badgeRank)
-			{
-				mission.badgeRank = rank;
-				Save();
-			}
+			mission.badgeRank = rank;
+			Save();
 		}
 
 		public void SetSelectedMission(string missionName)

@@ -77,11 +77,6 @@ namespace Cysatec.Core.SaveSystem
 		public void CollectAtIndex(string level, int index)
 		{
 			int[] flags = Get(level);
-			if (index < 0 || index >= flags.Length)
-			{
-				Debug.LogWarningFormat("Pickup {0} is out of the {1} pickups of {2}", index, flags.Length, level);
-				return;
-			}
 			flags[index] = 1;
 			levels[Key(level)] = flags;
 			Save();

@@ -20,7 +20,7 @@ namespace Cysatec.Core.SaveSystem
 		}
 
 		/// <summary>
-		/// The object kept under key, or null when there is none or it can't be read.
+		/// The object kept under key, or null when there is none.
 		/// </summary>
 		public static T Read<T>(string key) where T : class
 		{
@@ -33,15 +33,7 @@ namespace Cysatec.Core.SaveSystem
 			{
 				return null;
 			}
-			try
-			{
-				return JsonSerializer.Deserialize<T>(json, options);
-			}
-			catch (JsonException e)
-			{
-				Debug.LogWarningFormat("Could not read saved {0}: {1}", key, e.Message);
-				return null;
-			}
+			return JsonSerializer.Deserialize<T>(json, options);
 		}
 
 		public static void Write<T>(string key, T value)

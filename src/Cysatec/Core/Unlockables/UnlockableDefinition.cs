@@ -50,14 +50,7 @@ namespace Cysatec.Core.Unlockables
             {
                 return string.Empty;
             }
-            try
-            {
-                return string.Format(UnlockReq, requiredLevel, requiredCollectables);
-            }
-            catch (FormatException)
-            {
-                return UnlockReq;
-            }
+            return string.Format(UnlockReq, requiredLevel, requiredCollectables);
         }
 
         static bool IsAnyContext(string context)

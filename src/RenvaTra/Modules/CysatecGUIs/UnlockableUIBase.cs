@@ -31,18 +31,9 @@ namespace RenvaTra.Modules.CysatecGUIs
         {
             unlockName = def.name;
 
-            if (titleText != null)
-            {
-                titleText.text = GetTitle(def, lang);
-            }
-            if (iconImage != null)
-            {
-                iconImage.sprite = def.Icon;
-            }
-            if (lockIcon != null)
-            {
-                lockIcon.SetActive(data != null && data.isLocked);
-            }
+            titleText.text = GetTitle(def, lang);
+            iconImage.sprite = def.Icon;
+            lockIcon.SetActive(data != null && data.isLocked);
             newIcon.SetActive(data != null && data.isNew);
         }
 

@@ -36,13 +36,7 @@ namespace RenvaTra.Modules.CysatecGames
     {
         const int LengthSamplesPerSegment = 64;
 
-        public Vector3[] points = new Vector3[]
-        {
-            new Vector3(1f, 0f, 0f),
-            new Vector3(2f, 0f, 0f),
-            new Vector3(3f, 0f, 0f),
-            new Vector3(4f, 0f, 0f)
-        };
+        public Vector3[] points;
 
         // The last point joins the first: the path is flown as a circuit (races).
         public bool loop;
