@@ -46,13 +46,15 @@ public class LevelTests
 		return root;
 	}
 
+	// Each flight beats the target time, so it gets the definition's time bonus (none in the race and Formation); the
+	// badge is earned on the score with that bonus (on the time in the race).
 	[Theory]
-	[InlineData("Mission01_Tutorial", 250f, 250f)]       // five gates dead centre; the Goal scores nothing
-	[InlineData("Mission02_Checkpoints", 27.5f, 28.5f, 2)] // seconds: 2 laps of 2000 m at 200 m/s, and 7 corners overshot until the wrong-way reset
-	[InlineData("Mission03_Accuracy", 300f, 300f)]       // gates set aside are worth less
-	[InlineData("Mission04_Formation", 0.95f, 1f)]       // mean accuracy of the gates made along the path
-	[InlineData("Mission05_Stealth", 750f, 750f)]        // under the radar: 300 + 9 pillars × 50
-	public void Each_mission_level_is_flown_to_its_goal(string definition, float minScore, float maxScore, int laps = 1)
+	[InlineData("Mission01_Tutorial", 250f, 250f, 3)]       // five gates dead centre; the Goal scores nothing
+	[InlineData("Mission02_Checkpoints", 27.5f, 28.5f, 1, 2)] // seconds: 2 laps of 2000 m at 200 m/s, and 7 corners overshot until the wrong-way reset
+	[InlineData("Mission03_Accuracy", 300f, 300f, 2)]       // gates set aside are worth less
+	[InlineData("Mission04_Formation", 0.95f, 1f, 3)]       // mean accuracy of the gates made along the path
+	[InlineData("Mission05_Stealth", 750f, 750f, 3)]        // under the radar: 300 + 9 pillars × 50
+	public void Each_mission_level_is_flown_to_its_goal(string definition, float minScore, float maxScore, int badge, int laps = 1)
 	{
 		GameRoot root = Load(definition);
 		MissionRoot mission = root.currentMission;
@@ -69,8 +71,11 @@ public class LevelTests
 
 		Assert.Single(completed);
 		Assert.InRange(completed[0].score, minScore, maxScore);
+		Assert.Equal(mission.missionDefinition.timeBonus, completed[0].bonus);
+		Assert.Equal(badge, completed[0].badgeLevel);
 		Assert.Equal(mission.missionCheckpoints.Count, mission.hitCheckpoints);
 		Assert.Equal(Checkpoint.ID.Goal, mission.missionCheckpoints[mission.missionCheckpoints.Count - 1].id);
+		Assert.Null(mission.activeCheckpoint);
 		Assert.Equal(laps, lap);
 	}
 
@@ -100,5 +105,67 @@ public class LevelTests
 		Assert.True(failed);
 		Assert.Equal(new[] { 0, 1, 2, 3 }, bands);
 		Assert.Contains(0f, scores);
+	}
+
+	// Accuracy: the jet pitched up after the first gate levels off above the gates (their radius is 8 m), misses the
+	// next four for a life each, and the mission fails at the fourth.
+	[Fact]
+	public void Four_gates_missed_in_accuracy_cost_the_lives_and_fail_the_mission()
+	{
+		GameRoot root = Load("Mission03_Accuracy");
+		MissionRoot mission = root.currentMission;
+		var lives = new List<int>();
+		var missed = new List<string>();
+		bool failed = false, completed = false;
+		mission.onSendLivesUpdate += left => lives.Add(left);
+		mission.onCheckpointMiss += gate => missed.Add(gate.name);
+		mission.onMissionFailed += () => failed = true;
+		mission.onMissionCompleted += data => completed = true;
+
+		root.InitializeGameMode();
+		root.Play();
+		root.vehicle.UpdateSensitivity();
+		root.vehicle.inputInterface.SetCalibration(-1f, 0f);
+		for (int i = 0; i < 60 * 60 && !failed; i++)
+		{
+			bool climb = mission.hitCheckpoints == 1 && root.vehicle.transform.position.y < 50f;
+			Input.SetAcceleration(climb ? new Vector3(0f, -0.6f, -0.8f) : new Vector3(0f, 0f, -1f));
+			World.Frames(1);
+		}
+
+		Assert.True(failed);
+		Assert.False(completed);
+		Assert.Equal(new[] { 3, 2, 1, 0, -1 }, lives);
+		Assert.Equal(new[] { "Gate 2", "Gate 3", "Gate 4", "Gate 5" }, missed);
+	}
+
+	// Accuracy: the jet pitched down after the first gate crashes into the ground, loses a life, is put back at that
+	// gate and flies on level to the Goal.
+	[Fact]
+	public void A_crash_in_accuracy_costs_a_life_and_respawns_the_jet_at_the_last_gate_hit()
+	{
+		GameRoot root = Load("Mission03_Accuracy");
+		MissionRoot mission = root.currentMission;
+		var lives = new List<int>();
+		float respawnZ = float.NaN;
+		bool completed = false;
+		mission.onSendLivesUpdate += left => lives.Add(left);
+		mission.onPlaying += playing => { if (playing && lives.Count == 2) respawnZ = root.vehicle.transform.position.z; };
+		mission.onMissionCompleted += data => completed = true;
+
+		root.InitializeGameMode();
+		root.Play();
+		root.vehicle.UpdateSensitivity();
+		root.vehicle.inputInterface.SetCalibration(-1f, 0f);
+		for (int i = 0; i < 60 * 60 && !completed; i++)
+		{
+			bool dive = mission.hitCheckpoints == 1 && lives.Count == 1;
+			Input.SetAcceleration(dive ? new Vector3(0f, 0.6f, -0.8f) : new Vector3(0f, 0f, -1f));
+			World.Frames(1);
+		}
+
+		Assert.Equal(new[] { 3, 2 }, lives);
+		Assert.InRange(respawnZ, 199f, 201f); // Gate 1
+		Assert.True(completed);
 	}
 }
