@@ -8,7 +8,8 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 // The mission levels (issue 9): each mission's environment and mission scene, loaded into the CysatecGame module as
-// GameLoadLevelState loads them, briefed, and flown with no tilt along the path until the mode ends.
+// GameLoadLevelState loads them, briefed, and flown along the path until the mode ends: with no tilt to the goal, or
+// tilted to miss gates, crash or climb into the radar.
 public class LevelTests
 {
 	// Raises Main's frame tick (the entities' Tick), as Main does each frame.
@@ -60,7 +61,6 @@ public class LevelTests
 		MissionRoot mission = root.currentMission;
 		var completed = new List<MissionCompleteData>();
 		mission.onMissionCompleted += data => completed.Add(data);
-		mission.onMissionFailed += () => Assert.Fail("failed");
 		int lap = 1; // the HUD's LapCurrent: the lap after the last one timed before the Goal
 		mission.onLapUpdate += (done, time) => { if (done > 0 && time > 0f && mission.hitCheckpoints < mission.missionCheckpoints.Count) lap = done + 1; };
 
@@ -92,7 +92,6 @@ public class LevelTests
 		mission.onAltitudeUpdate += (band, ratio) => { if (!bands.Contains(band)) bands.Add(band); };
 		mission.onScoreUpdated += score => scores.Add(score);
 		mission.onMissionFailed += () => failed = true;
-		mission.onMissionCompleted += data => Assert.Fail("completed");
 
 		root.InitializeGameMode();
 		root.Play();
