@@ -49,6 +49,15 @@ public class LevelTests
 
 	// Each flight beats the target time, so it gets the definition's time bonus (none in the race and Formation); the
 	// badge is earned on the score with that bonus (on the time in the race).
+	// Plays the mode with the tilt read as PlayingState and the calibration tap set it up, the device held level.
+	static void PlayTilted(GameRoot root)
+	{
+		root.InitializeGameMode();
+		root.Play();
+		root.vehicle.UpdateSensitivity();
+		root.vehicle.inputInterface.SetCalibration(-1f, 0f);
+	}
+
 	[Theory]
 	[InlineData("Mission01_Tutorial", 250f, 250f, 3)]       // five gates dead centre; the Goal scores nothing
 	[InlineData("Mission02_Checkpoints", 27.5f, 28.5f, 1, 2)] // seconds: 2 laps of 2000 m at 200 m/s, and 7 corners overshot until the wrong-way reset
@@ -93,10 +102,7 @@ public class LevelTests
 		mission.onScoreUpdated += score => scores.Add(score);
 		mission.onMissionFailed += () => failed = true;
 
-		root.InitializeGameMode();
-		root.Play();
-		root.vehicle.UpdateSensitivity(); // as PlayingState and the calibration tap set them, held level
-		root.vehicle.inputInterface.SetCalibration(-1f, 0f);
+		PlayTilted(root);
 		Input.SetAcceleration(new Vector3(0f, -0.6f, -0.8f));
 		for (int i = 0; i < 60 * 60 && !failed; i++)
 			World.Frames(1);
@@ -121,10 +127,7 @@ public class LevelTests
 		mission.onMissionFailed += () => failed = true;
 		mission.onMissionCompleted += data => completed = true;
 
-		root.InitializeGameMode();
-		root.Play();
-		root.vehicle.UpdateSensitivity();
-		root.vehicle.inputInterface.SetCalibration(-1f, 0f);
+		PlayTilted(root);
 		for (int i = 0; i < 60 * 60 && !failed; i++)
 		{
 			bool climb = mission.hitCheckpoints == 1 && root.vehicle.transform.position.y < 50f;
@@ -152,10 +155,7 @@ public class LevelTests
 		mission.onPlaying += playing => { if (playing && lives.Count == 2) respawnZ = root.vehicle.transform.position.z; };
 		mission.onMissionCompleted += data => completed = true;
 
-		root.InitializeGameMode();
-		root.Play();
-		root.vehicle.UpdateSensitivity();
-		root.vehicle.inputInterface.SetCalibration(-1f, 0f);
+		PlayTilted(root);
 		for (int i = 0; i < 60 * 60 && !completed; i++)
 		{
 			bool dive = mission.hitCheckpoints == 1 && lives.Count == 1;

@@ -17,7 +17,8 @@ namespace UnityEngine
         [SerializeField]
         private float[] lengths = new float[0];
 
-        // 0: no states (no trigger has a length); 1: the entry state; i + 2: the state that triggers[i] leads to.
+        // -1 until first asked; 0: no states (no trigger has a length); 1: the entry state; i + 2: the state that
+        // triggers[i] leads to.
         private int m_State = -1;
         private float m_StateStart;
 

@@ -5,7 +5,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         private bool m_IsDone;
-        private float m_Progress;
 
         internal AsyncOperation()
         {
@@ -17,10 +16,9 @@ namespace UnityEngine
         }
 
         // Not Unity's: called by SceneManager when the operation has been carried out.
-        internal void SetProgress(float progress, bool done)
+        internal void SetDone()
         {
-            m_Progress = progress;
-            m_IsDone = done;
+            m_IsDone = true;
         }
     }
 }

@@ -120,7 +120,7 @@ namespace UnityEngine.SceneManagement
                 {
                     Unload(pending.unload);
                 }
-                pending.operation.SetProgress(1f, true);
+                pending.operation.SetDone();
             }
             s_Pending.RemoveRange(0, done);
         }
