@@ -55,7 +55,7 @@ public class EditorInput : MonoBehaviour, Iinput {
 
     public void OnRollUp()
     {
-        if (!bDetectingDouble)
+        if (!bDetectingDouble || Time.time - tapStart >= doubleTapSpeed)
         {
             bDetectingDouble = true;
             tapStart = Time.time;
@@ -134,7 +134,7 @@ public class EditorInput : MonoBehaviour, Iinput {
         if (Input.GetKey(KeyCode.LeftArrow)) tempInput.z = -deltaTime * rollRate;
         //yaw
         if (Input.GetKey(KeyCode.A)) tempInput.y = deltaTime * yawRate;
-        if (Input.GetKey(KeyCode.D)) tempInput.y = deltaTime * yawRate;
+        if (Input.GetKey(KeyCode.D)) tempInput.y = -deltaTime * yawRate;
 
         tempInput *= sensitivity;
 

@@ -23,7 +23,7 @@ public class PointerListener : MonoBehaviour, IPointerDownHandler, IPointerUpHan
 	}
 
 	public void OnPointerUp(PointerEventData eventData) {
-		if (bDetectingDouble == false) {
+		if (bDetectingDouble == false || (Time.time - tapStart) >= doubleTapSpeed) {
 			bDetectingDouble = true;
 			tapStart = Time.time;
 		}

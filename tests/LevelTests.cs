@@ -161,10 +161,60 @@ public class LevelTests
 			bool dive = mission.hitCheckpoints == 1 && lives.Count == 1;
 			Input.SetAcceleration(dive ? new Vector3(0f, 0.6f, -0.8f) : new Vector3(0f, 0f, -1f));
 			World.Frames(1);
+			if (lives.Count == 2 && float.IsNaN(respawnZ))
+				Assert.Equal(Vector3.zero, root.vehicle.MeshTrans.localPosition); // the wrecked model stays on the jet
 		}
 
 		Assert.Equal(new[] { 3, 2 }, lives);
 		Assert.InRange(respawnZ, 199f, 201f); // Gate 1
 		Assert.True(completed);
+	}
+
+	// Accuracy and Stealth: a crash whose respawn runs past the target time loses the time bonus, as the clock does.
+	[Theory]
+	[InlineData("Mission03_Accuracy")]
+	[InlineData("Mission05_Stealth")]
+	public void A_crash_that_runs_past_the_target_time_loses_the_time_bonus(string definition)
+	{
+		GameRoot root = Load(definition);
+		MissionRoot mission = root.currentMission;
+		float timeLeft = 0f;
+		bool crashed = false, expired = false;
+		var completed = new List<MissionCompleteData>();
+		mission.onTargetTimeUpdated += left => timeLeft = left;
+		mission.onPlaying += playing => { if (!playing && timeLeft > 0f && !crashed) { crashed = true; mission.missionDefinition.timeToBeat -= timeLeft - 0.5f; } };
+		mission.onTargetTimeExpired += () => expired = true;
+		mission.onMissionCompleted += data => completed.Add(data);
+
+		PlayTilted(root);
+		for (int i = 0; i < 60 * 60 && completed.Count == 0; i++)
+		{
+			Input.SetAcceleration(crashed ? new Vector3(0f, 0f, -1f) : new Vector3(0f, 0.6f, -0.8f));
+			World.Frames(1);
+		}
+
+		Assert.True(crashed);
+		Assert.True(expired);
+		Assert.Single(completed);
+		Assert.Equal(0, completed[0].bonus);
+	}
+
+	// Tutorial: a last lesson done at its last gate before the Goal leaves the flight to go on to the Goal.
+	[Fact]
+	public void The_tutorial_goes_on_to_the_goal_after_its_last_lesson_is_done()
+	{
+		GameRoot root = Load("Mission01_Tutorial");
+		TutorialMissionRoot mission = (TutorialMissionRoot)root.currentMission;
+		mission.tutorialData.Tutorials[mission.tutorialData.Tutorials.Count - 1].checkpointCount = 1;
+		bool completed = false;
+		mission.onMissionCompleted += data => completed = true;
+
+		root.InitializeGameMode();
+		root.Play();
+		for (int i = 0; i < 60 * 60 && !completed; i++)
+			World.Frames(1);
+
+		Assert.True(completed);
+		Assert.Equal(mission.missionCheckpoints.Count, mission.hitCheckpoints);
 	}
 }

@@ -121,6 +121,19 @@ public class MissionFlowTests
 		Input.SetAcceleration(new Vector3(0.5f, 0f, -1f));
 		World.Seconds(1f);
 		Assert.True(Mathf.Abs(jet.transform.position.x - x) > 5f);
+
+		// a slow second tap on a roll button begins a new double tap, which a quick third one completes
+		HUDView hud = Object.FindObjectOfType<HUDView>();
+		HUDView.RollUp rollUp = hud.rollRightUp;
+		List<bool> doubles = new List<bool>();
+		hud.rollRightUp = isDouble => { doubles.Add(isDouble); rollUp(isDouble); };
+		for (int tap = 0; tap < 2; tap++)
+		{
+			((IPointerDownHandler)Get<PointerListener>("RightRoll")).OnPointerDown(new PointerEventData(EventSystem.current));
+			World.Frames(6);
+			((IPointerUpHandler)Get<PointerListener>("RightRoll")).OnPointerUp(new PointerEventData(EventSystem.current));
+		}
+		Assert.Equal(new[] { false, true }, doubles);
 	}
 
 	[Fact]

@@ -89,7 +89,7 @@ namespace Cysatec.Core
 				pointRatio = curScore / data.goldScore;
 				break;
 			case MissionType.Checkpoints:
-				if(data.score < saveData.GetMissionHighScore(missionName) || saveData.GetMissionHighScore(missionName) == 0)
+				if(curScore < saveData.GetMissionHighScore(missionName) || saveData.GetMissionHighScore(missionName) == 0)
 				{
 					saveData.SetMissionHighScore(missionName, curScore);
 				}

@@ -224,7 +224,7 @@ namespace RenvaTra.Modules.CysatecGames
 				Debug.DrawLine(currentPosition, currentPosition + entity.MeshTrans.right * rollDeg, Color.yellow);
 
 				float fNormalRoll = rollDeg / 80;
-				float fNormalPitch = pitchDeg / 80;
+				float fNormalPitch = pitchDeg / 20;
 
 				var roll = fNormalRoll;
 
@@ -342,7 +342,7 @@ namespace RenvaTra.Modules.CysatecGames
 				
 				entity.MeshTrans.localRotation *= Quaternion.AngleAxis(rollDeg, Vector3.forward);
 				
-				float fNormalRoll = normalRollDeg / maxBaseRollDeg;
+				float fNormalRoll = normalRollDeg;
 				float fNormalPitch = pitchDeg / maxPitchDeg;
 
 				var roll = fNormalRoll;

@@ -211,6 +211,7 @@ namespace RenvaTra.Modules.CysatecGames
 
 			foreach (var item in colliders)
 			{
+				Gizmos.matrix = originalMatrix;
 				if (DrawClosestPoint(item))
 				{
 					Gizmos.color = new Color(1f, 0, 0, 0.25f);

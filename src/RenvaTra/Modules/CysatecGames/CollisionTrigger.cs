@@ -74,7 +74,7 @@ namespace RenvaTra.Modules.CysatecGames
             if (isCollider)
             {
                 collidingWith.Remove(other);
-                isColliding = false;
+                isColliding = collidingWith.Count > 0;
             }
         }
 

@@ -673,8 +673,8 @@ namespace RenvaTra.Modules.CysatecGames
                 entity.trail.SetActive(false);
                 entity.inputRot = Vector3.zero;
 
-                entity.maxPossibleSpeed = entity.controlDef.speedBoost - entity.controlDef.gravitySpeedMod * Mathf.Cos(entity.controlDef.maxPitchAngle);
-                entity.minPossibleSpeed = entity.controlDef.speedBase + entity.controlDef.gravitySpeedMod * Mathf.Cos(entity.controlDef.maxPitchAngle);
+                entity.maxPossibleSpeed = entity.controlDef.speedBoost - entity.controlDef.gravitySpeedMod * Mathf.Cos(entity.controlDef.maxPitchAngle * Mathf.Deg2Rad);
+                entity.minPossibleSpeed = entity.controlDef.speedBase + entity.controlDef.gravitySpeedMod * Mathf.Cos(entity.controlDef.maxPitchAngle * Mathf.Deg2Rad);
 
                 entity.ClearTrailRenderers();
                 entity.EnableTrailRenderers(true);
@@ -695,7 +695,7 @@ namespace RenvaTra.Modules.CysatecGames
                 entity.bLeftRoll = false;
                 entity.bRightRoll = false;
                 entity.inputMode = EInputMode.BOTH;
-                entity.MeshTrans.position = Vector3.zero;
+                entity.MeshTrans.localPosition = Vector3.zero;
                 entity.MeshTrans.rotation = Quaternion.identity;
                 entity.EnableTrailRenderers(false);
             }

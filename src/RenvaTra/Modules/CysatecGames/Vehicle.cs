@@ -81,7 +81,7 @@ namespace RenvaTra.Modules.CysatecGames
                 throw new System.Exception("No assigned mission.");
             }
             var point = assignedMission.curve.GetPoint(position.Wrap(0.0f, 1.0f));
-            var direction = assignedMission.curve.GetDirection(position);
+            var direction = assignedMission.curve.GetDirection(position.Wrap(0.0f, 1.0f));
             var result = point + (direction * offset);
             result.y = Mathf.Max(15.0f, result.y);
             transform.position = result;

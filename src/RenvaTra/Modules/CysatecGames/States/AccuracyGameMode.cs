@@ -227,7 +227,7 @@ namespace RenvaTra.Modules.CysatecGames.States
                         }
                     }
 
-                    if(missionTime < missionDef.timeToBeat)
+                    if(getTimeBonus)
                     {
                         missionTime += Time.deltaTime;
                         UpdateHUDTargetTime(Mathf.Clamp(missionDef.timeToBeat - missionTime, 0.0f, (float)missionDef.timeToBeat));

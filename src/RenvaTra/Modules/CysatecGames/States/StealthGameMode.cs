@@ -121,7 +121,7 @@ namespace RenvaTra.Modules.CysatecGames.States
                     lastUpdateHUDTime -= 0.25f;
                 }
 
-				if (missionTime < missionDef.timeToBeat)
+				if (getTimeBonus)
 				{
                     // Update mission time
                     missionTime += Time.deltaTime;

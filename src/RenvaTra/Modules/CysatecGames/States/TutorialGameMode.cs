@@ -394,7 +394,7 @@ namespace RenvaTra.Modules.CysatecGames.States
 				{
 					this.respawnPosition = checkpoint.positionOnMission;
 
-                    if (this.tutorialIndex < this.tutorialMissionRoot.tutorialData.Tutorials.Count)
+                    if (this.tutorialIndex < this.tutorialMissionRoot.tutorialData.Tutorials.Count - 1)
 					{
                         bGoodJob = true;
 
@@ -434,6 +434,7 @@ namespace RenvaTra.Modules.CysatecGames.States
 						}
 
 						root.SpawnEffect(iter.feedbackEffect, checkpoint.transform.position, Quaternion.identity);
+						break;
                     }
 				}
             }
