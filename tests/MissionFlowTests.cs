@@ -136,6 +136,18 @@ public class MissionFlowTests
 		Assert.Equal(new[] { false, true }, doubles);
 	}
 
+	// the accuracy mission's missile lock, from its fourth gate, shows on the HUD
+	[Fact]
+	public void The_HUD_shows_the_missile_lock()
+	{
+		StartMission("{\"playerXP\":2500,\"playerLevel\":3}", 2);
+		Tap("Failplane");
+		FlyUntil("HUD");
+		for (int i = 0; i < 60 * 60 && !Shown("MissileLockElements"); i++)
+			World.Frames(1);
+		Assert.True(Shown("MissileLockElements"));
+	}
+
 	[Fact]
 	public void Pause_resumes_through_calibration_restarts_opens_settings_and_quits_to_mission_select()
 	{

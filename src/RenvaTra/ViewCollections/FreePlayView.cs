@@ -37,8 +37,8 @@ namespace RenvaTra.ViewCollections
                         buttonList [i].SetValues (unlockCollection.Unlockables [i], new MissionData (), i, langSettings);
                         buttonList [i].gameObject.SetActive (true);
                     }
+                    template.gameObject.SetActive (false);
                 }
-                template.gameObject.SetActive (false);
             }
 
             levelText.text = data.playerLevel.ToString();

@@ -421,7 +421,7 @@ namespace RenvaTra.ViewCollections
 		
 		public void UpdateMissileLock(int amount)
 		{
-			if (! missileAnimator.isActiveAndEnabled) return;
+			if (! missileAnimator.enabled) return;
 			
 			switch (amount)
 			{

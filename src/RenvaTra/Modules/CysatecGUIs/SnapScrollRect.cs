@@ -120,7 +120,7 @@ namespace RenvaTra.Modules.CysatecGUIs
                     if (childrenAnimators[i] != null)
                     {
                         if (scrollDir == ScrollDir.HORIZONTAL)
-                            childrenAnimators[i].SetFloat("Blend", Mathf.Clamp((childrenRectTrans[i].localPosition.x - localContentCenter) / localContentCenter, -1.0f, 1.0f));
+                            childrenAnimators[i].SetFloat("Blend", Mathf.Clamp((childrenRectTrans[i].localPosition.x - localContentCenter) / halfSize, -1.0f, 1.0f));
                         else
                             childrenAnimators[i].SetFloat("Blend", Mathf.Clamp((childrenRectTrans[i].anchoredPosition.y - localContentCenter) / halfSize, -1.0f, 1.0f));
                     }
@@ -158,6 +158,10 @@ namespace RenvaTra.Modules.CysatecGUIs
                 else
                     sphereRadius = contentRef.GetComponent<RectTransform>().rect.height;
             }
+            if (scrollDir == ScrollDir.HORIZONTAL)
+                halfSize = contentRef.GetComponent<RectTransform>().rect.width / 2.0f;
+            else
+                halfSize = contentRef.GetComponent<RectTransform>().rect.height / 2.0f;
 
             childrenRectTrans = new RectTransform[childrenTrans.Count];
 			childrenAnimators = new Animator[childrenTrans.Count];
@@ -179,6 +183,8 @@ namespace RenvaTra.Modules.CysatecGUIs
                         if (childrenNames[i] == selectedItemName)
                             selectedIndex = i;
                     }
+                    else
+                        childrenNames.Add(null);
                 }
 
                 if (scrollDir == ScrollDir.HORIZONTAL)
@@ -217,7 +223,7 @@ namespace RenvaTra.Modules.CysatecGUIs
                 if (childrenAnimators[i] != null)
                 {
                     if (scrollDir == ScrollDir.HORIZONTAL)
-                        childrenAnimators[i].SetFloat("Blend", Mathf.Clamp((childrenRectTrans[i].localPosition.x - localContentCenter) / localContentCenter, -1.0f, 1.0f));
+                        childrenAnimators[i].SetFloat("Blend", Mathf.Clamp((childrenRectTrans[i].localPosition.x - localContentCenter) / halfSize, -1.0f, 1.0f));
                     else
                         childrenAnimators[i].SetFloat("Blend", Mathf.Clamp((childrenRectTrans[i].anchoredPosition.y - localContentCenter) / halfSize, -1.0f, 1.0f));
                 }
@@ -299,14 +305,14 @@ namespace RenvaTra.Modules.CysatecGUIs
                 }
                 else
                 {
-                    if (childrenRectTrans[0].anchoredPosition.y > contentCenter.y + maxOverDrag)
+                    if (childrenRectTrans[0].anchoredPosition.y > contentCenter.y + startOverDrag)
                     {
                         if (touchDelta.y > 0.0f)
                         {
                             touchDelta.y = touchDelta.y * (((maxOverDrag - startOverDrag) - (Mathf.Abs(childrenRectTrans[0].anchoredPosition.y) - startOverDrag)) / (maxOverDrag - startOverDrag));
                         }
                     }
-                    else if (childrenRectTrans[childrenRectTrans.Length - 1].anchoredPosition.y < contentCenter.y - maxOverDrag)
+                    else if (childrenRectTrans[childrenRectTrans.Length - 1].anchoredPosition.y < contentCenter.y - startOverDrag)
                     {
                         if (touchDelta.y < 0.0f)
                         {
@@ -408,10 +414,10 @@ namespace RenvaTra.Modules.CysatecGUIs
                     else
                     {
                         if (childrenRectTrans[0].anchoredPosition.y > contentCenter.y + startOverDrag && childrenRectTrans[0].anchoredPosition.y < contentCenter.y + maxOverDrag)
-                            speed -= (DeaccelRate * 4) * Time.deltaTime;
+                            speed -= (speed * (DeaccelRate * 4) * Time.deltaTime);
                         else if (childrenRectTrans[0].anchoredPosition.y > contentCenter.y + maxOverDrag) { speed = 0.0f; }
                         else
-                            speed -= (DeaccelRate) * Time.deltaTime;
+                            speed -= (speed * DeaccelRate * Time.deltaTime);
                     }
                 }
                 else
