@@ -359,9 +359,9 @@ namespace Cysatec.Core
 
 			HUD.ResetBoost();
 
-			string HUDName = (gameModule.root.currentMission.type != MissionType.FreePlay) ? "#hide" : "#hide_freePlay";
+			string hideName = (gameModule.root.currentMission.type != MissionType.FreePlay) ? "#hide" : "#hide_freePlay";
 
-			HUD.HideCustom( HUDName, false, delegate {
+			HUD.HideCustom( hideName, false, delegate {
 					
 					ChangeState( new MissionSuccessState( data ) );
 				} );
@@ -375,9 +375,9 @@ namespace Cysatec.Core
 			ClearAllMessages();
 			HUD.ResetBoost();
 
-			string HUDName = (gameModule.root.currentMission.type != MissionType.FreePlay) ? "#hide" : "#hide_freePlay";
+			string hideName = (gameModule.root.currentMission.type != MissionType.FreePlay) ? "#hide" : "#hide_freePlay";
 
-			HUD.HideCustom( HUDName, false, delegate {  
+			HUD.HideCustom( hideName, false, delegate {  
 
 					ChangeState( new MissionFailureState() ); 
 				} );
@@ -412,8 +412,8 @@ namespace Cysatec.Core
 			gameModule.root.pausedSnapshot.TransitionTo( 0.0f );
 
 
-			string HUDName = (gameModule.root.currentMission.type != MissionType.FreePlay) ? "#hide" : "#hide_freePlay";
-			HUD.HideCustom( HUDName, false, delegate {
+			string hideName = (gameModule.root.currentMission.type != MissionType.FreePlay) ? "#hide" : "#hide_freePlay";
+			HUD.HideCustom( hideName, false, delegate {
 
 					string pauseName = (gameModule.root.currentMission.type != MissionType.FreePlay) ? "#show" : "#show_freePlay";
 
@@ -552,9 +552,9 @@ namespace Cysatec.Core
 
 		}
 
-		public void OnShowHUD( bool bTrue, float boost = 0.0f, bool bBoosting = false )
+		public void OnShowHUD( bool bShow, float boost = 0.0f, bool bBoosting = false )
 		{
-			if (bTrue)
+			if (bShow)
 			{
 				HUD.bDisableInput = false;
 

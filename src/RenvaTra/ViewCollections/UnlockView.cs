@@ -58,10 +58,10 @@ namespace RenvaTra.ViewCollections
 
             //retrieved UnlockPopUpInfo:
             Sprite icon;
-            string unlockType;
+            string unlockTitle;
             UnlockType unlockEnum;
 
-            unlockCollection.GetUnlockPopUpInfo(unlockName, out icon , out unlockEnum, out unlockType);
+            unlockCollection.GetUnlockPopUpInfo(unlockName, out icon , out unlockEnum, out unlockTitle);
 
 
             //fill in unlock icon:
@@ -88,13 +88,13 @@ namespace RenvaTra.ViewCollections
             }
 
             //fill in unlock name text, shortened if it is too long: 
-            if(unlockType.Length > 10)
+            if(unlockTitle.Length > 10)
             {
-                unlockNameText.text = unlockType.ToUpper().Remove(10) + "...";
+                unlockNameText.text = unlockTitle.ToUpper().Remove(10) + "...";
             }
             else
             {
-                unlockNameText.text = unlockType.ToUpper();
+                unlockNameText.text = unlockTitle.ToUpper();
             }
 
             //start animation: 

@@ -168,12 +168,12 @@ namespace RenvaTra.Modules.CysatecGames.States
                     yield return FadeTimeFromTo(0f, 1f, 0.75f);
 				}
 
-                Vector3 place = root.vehicle.transform.position;
+                Vector3 position = root.vehicle.transform.position;
 
-                float facility = place.y;
-                Vector3 building = GroundLevel(root.vehicle.transform.position);
+                float height = position.y;
+                Vector3 ground = GroundLevel(root.vehicle.transform.position);
 
-                float altitude = facility - building.y;
+                float altitude = height - ground.y;
 
                 bool isDetectedByRadar = false;
                 StealthGameMode.AltitudeInfo altitudeInfo = default(StealthGameMode.AltitudeInfo);
