@@ -215,7 +215,7 @@ namespace Cysatec.Core
 
 		void InitializeHUD()
 		{
-			if ((bool)gameModule.root.vehicle) {
+			if (gameModule.root.vehicle) {
 				
 				HUD.Initialize( gameModule.root.currentMission.type, languageSettings.stringDatabase, languageSettings.language );
 

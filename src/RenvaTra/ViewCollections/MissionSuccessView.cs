@@ -5,6 +5,7 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using Cysatec.Core.Unlockables;
 using Cysatec.Core.SaveSystem;
+using Cysatec.Core.Experience;
 using RenvaTra.Modules.CysatecGames;
 using RenvaTra.Modules.CysatecGUIs;
 using RenvaTra.StoryTellers;
@@ -166,7 +167,7 @@ namespace RenvaTra.ViewCollections
 			this.levelXP = levelXP;
 
 			UpdateXPBar();
-			if(playerLevel == 13)
+			if(playerLevel == ExperienceHelepers.MaxLevel)
 			{
 				XPText.text = langSet.stringDatabase.GetFirstMatch("Mission.XP.Max", langSet.language);
 			}

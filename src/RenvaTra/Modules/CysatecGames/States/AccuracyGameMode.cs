@@ -230,7 +230,7 @@ namespace RenvaTra.Modules.CysatecGames.States
                     if(getTimeBonus)
                     {
                         missionTime += Time.deltaTime;
-                        UpdateHUDTargetTime(Mathf.Clamp(missionDef.timeToBeat - missionTime, 0.0f, (float)missionDef.timeToBeat));
+                        UpdateHUDTargetTime(Mathf.Clamp(missionDef.timeToBeat - missionTime, 0.0f, missionDef.timeToBeat));
 
                         // target time exceeded
                         if(missionTime >= missionDef.timeToBeat)

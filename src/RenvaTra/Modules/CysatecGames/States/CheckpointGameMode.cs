@@ -153,9 +153,9 @@ namespace RenvaTra.Modules.CysatecGames.States
 
 			root.vehicle.ResetCollision();
 			root.vehicle.Fly(true);
-			autoVehicles[0].FlyWithLaptime((float)missionDef.bronzeScore / root.currentMission.laps);
-			autoVehicles[1].FlyWithLaptime((float)missionDef.silverScore / root.currentMission.laps);
-			autoVehicles[2].FlyWithLaptime((float)missionDef.goldScore / root.currentMission.laps);
+			autoVehicles[0].FlyWithLaptime(missionDef.bronzeScore / root.currentMission.laps);
+			autoVehicles[1].FlyWithLaptime(missionDef.silverScore / root.currentMission.laps);
+			autoVehicles[2].FlyWithLaptime(missionDef.goldScore / root.currentMission.laps);
 
 			ClearPlayerInfo();
 			UpdatePlayerInfo();

@@ -85,9 +85,7 @@ namespace RenvaTra.Modules.CysatecGames.States
         protected bool PlayerIsHeadingTowards(Vector3 position)
         {
             var playerPosition = root.vehicle.transform.position;
-            var destination = position;
-
-            var desiredDirection = (destination - playerPosition).normalized;
+            var desiredDirection = (position - playerPosition).normalized;
             var alignment = Vector3.Dot(desiredDirection, playerDirection);
             return alignment > 0;
         }

@@ -213,7 +213,7 @@ namespace RenvaTra.Modules.CysatecGames.States
 
 						if (this.beepTime <= 0f)
 						{
-							beepTime = beepTime = 1f / Mathf.Clamp(Mathf.Pow((float)this.activeAltitudeIndex, 2f), 2f, 9f);
+							beepTime = 1f / Mathf.Clamp(Mathf.Pow((float)this.activeAltitudeIndex, 2f), 2f, 9f);
                             root.currentMission.player.beepWarning_SFX.Play();
 						}
 
