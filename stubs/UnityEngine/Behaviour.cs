@@ -24,7 +24,7 @@ namespace UnityEngine
             get { return m_Enabled && !m_Destroyed && m_GameObject != null && m_GameObject.activeInHierarchy; }
         }
 
-        // Not Unity's: sets the flag without messages (scene loading, Instantiate).
+        // Not Unity's: sets the flag without messages (Instantiate).
         internal void SetEnabledSilently(bool value)
         {
             m_Enabled = value;

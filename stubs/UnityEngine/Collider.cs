@@ -66,10 +66,10 @@ namespace UnityEngine
         // Not Unity's: whether this shape and a world-space sphere overlap (a box counts as its world bounds).
         internal bool OverlapsSphere(Vector3 center, float radius)
         {
-            Vector3 otherCenter;
-            float otherRadius;
-            if (GetWorldSphere(out otherCenter, out otherRadius))
-                return (otherCenter - center).sqrMagnitude <= (radius + otherRadius) * (radius + otherRadius);
+            Vector3 ownCenter;
+            float ownRadius;
+            if (GetWorldSphere(out ownCenter, out ownRadius))
+                return (ownCenter - center).sqrMagnitude <= (radius + ownRadius) * (radius + ownRadius);
             return bounds.SqrDistance(center) <= radius * radius;
         }
 

@@ -1,7 +1,7 @@
 // Stand-in for Unity's UnityEngine.LayerMask, written for this project.
 namespace UnityEngine
 {
-    // A bit per layer. The layer names are Unity's built-in ones; the other layers have no name.
+    // A bit per layer.
     public struct LayerMask
     {
         int m_Mask;

@@ -12,7 +12,6 @@ namespace UnityEngine
         private static float s_FixedDeltaTime = 0.02f;
         private static float s_TimeScale = 1f;
         private static int s_FrameCount;
-        private static float s_Realtime;
         private static bool s_InFixedStep;
 
         // Inside FixedUpdate, time and deltaTime are the fixed step's, as in Unity.
@@ -55,7 +54,6 @@ namespace UnityEngine
             s_FrameCount++;
             s_UnscaledDeltaTime = unscaledDeltaTime;
             s_UnscaledTime += unscaledDeltaTime;
-            s_Realtime += unscaledDeltaTime;
             s_DeltaTime = unscaledDeltaTime * s_TimeScale;
             s_Time += s_DeltaTime;
         }
@@ -89,7 +87,6 @@ namespace UnityEngine
             s_FixedDeltaTime = 0.02f;
             s_TimeScale = 1f;
             s_FrameCount = 0;
-            s_Realtime = 0f;
             s_InFixedStep = false;
         }
     }
