@@ -8,10 +8,10 @@ using RenvaTra.StoryTellers;
 using UnityEngine;
 using Xunit;
 
-// The game content in Assets/Resources (issue 9), read as Main reads it.
+// The game content in Assets/Resources, read as Main reads it.
 public class ContentTests
 {
-	// Keys the code looks up by literal (data notes §5), the failure keys the MissionFailure view is given and the keys
+	// Keys the code looks up by literal, the failure keys the MissionFailure view is given and the keys
 	// of the GUI's fixed labels.
 	static readonly string[] codeKeys = {
 		"Mission.Scoring.Points", "Mission.Scoring.Time", "Mission.Scoring.Accuracy", "Mission.XP.Max",

@@ -14,7 +14,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The framework rules the jobs rest on, through the classes as src uses them.
+// The framework rules the game rests on, through the classes as src uses them.
 public class FrameworkTests
 {
 	// Looks its elements up the way the views do (SettingsView, MainMenuView, TutorialView, WaterSprayEffect).

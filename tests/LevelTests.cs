@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// The mission levels (issue 9): each mission's environment and mission scene, loaded into the CysatecGame module as
+// The mission levels: each mission's environment and mission scene, loaded into the CysatecGame module as
 // GameLoadLevelState loads them, briefed, and flown along the path until the mode ends: with no tilt to the goal, or
 // tilted to miss gates, crash or climb into the radar.
 public class LevelTests
@@ -47,8 +47,6 @@ public class LevelTests
 		return root;
 	}
 
-	// Each flight beats the target time, so it gets the definition's time bonus (none in the race and Formation); the
-	// badge is earned on the score with that bonus (on the time in the race).
 	// Plays the mode with the tilt read as PlayingState and the calibration tap set it up, the device held level.
 	static void PlayTilted(GameRoot root)
 	{
@@ -58,6 +56,8 @@ public class LevelTests
 		root.vehicle.inputInterface.SetCalibration(-1f, 0f);
 	}
 
+	// Each flight beats the target time, so it gets the definition's time bonus (none in the race and Formation); the
+	// badge is earned on the score with that bonus (on the time in the race).
 	[Theory]
 	[InlineData("Mission01_Tutorial", 250f, 250f, 3)]       // five gates dead centre; the Goal scores nothing
 	[InlineData("Mission02_Checkpoints", 27.5f, 28.5f, 1, 2)] // seconds: 2 laps of 2000 m at 200 m/s, and 7 corners overshot until the wrong-way reset

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 using static StartTests;
 
-// Menu jobs (issue 9) from the Boot scene on: main menu marks, free play, customisation, automatic quality.
+// The menus from the Boot scene on: main menu marks, free play, customisation, automatic quality.
 public class MenuTests
 {
 	[Fact]

@@ -9,8 +9,8 @@ using UnityEngine.UI;
 using Xunit;
 using static StartTests;
 
-// The mission flow (issue 9, jobs 3, 4, 6, 7, 9, 11, 12), each started through Main and the Boot scene and driven
-// by taps on buttons by name, drags on the mission list and tilts.
+// The mission flow (play, mission select, briefing, playing, pause, success, failure), each started through Main
+// and the Boot scene and driven by taps on buttons by name, drags on the mission list and tilts.
 public class MissionFlowTests
 {
 	[Fact]
@@ -21,7 +21,7 @@ public class MissionFlowTests
 		List<string> seen = TapSeeing("PlayButton");
 		Assert.True(seen.IndexOf("Loading") >= 0 && seen.IndexOf("Loading") < seen.IndexOf("MissionBriefing"));
 
-		// the briefing (job 6): title, number, description with the call sign, targets, best score, no badge yet
+		// the briefing: title, number, description with the call sign, targets, best score, no badge yet
 		Assert.Equal(new[] { "MissionBriefing" }, OpenScreens());
 		Assert.Equal("FIRST FLIGHT", TextOn("MissionBriefing", "Title"));
 		Assert.Equal("MISSION #1", TextOn("MissionBriefing", "MissionNumber"));
@@ -113,10 +113,10 @@ public class MissionFlowTests
 
 		// the roll button banks the jet hard; a sideways tilt turns it
 		Transform model = jet.transform.Find("Model");
-		((IPointerDownHandler)Get<PointerListener>("RightRoll")).OnPointerDown(new PointerEventData(EventSystem.current));
+		Get<PointerListener>("RightRoll").OnPointerDown(new PointerEventData(EventSystem.current));
 		World.Seconds(0.5f);
 		Assert.InRange(model.localEulerAngles.z, 45f, 315f);
-		((IPointerUpHandler)Get<PointerListener>("RightRoll")).OnPointerUp(new PointerEventData(EventSystem.current));
+		Get<PointerListener>("RightRoll").OnPointerUp(new PointerEventData(EventSystem.current));
 		float x = jet.transform.position.x;
 		Input.SetAcceleration(new Vector3(0.5f, 0f, -1f));
 		World.Seconds(1f);
@@ -129,9 +129,9 @@ public class MissionFlowTests
 		hud.rollRightUp = isDouble => { doubles.Add(isDouble); rollUp(isDouble); };
 		for (int tap = 0; tap < 2; tap++)
 		{
-			((IPointerDownHandler)Get<PointerListener>("RightRoll")).OnPointerDown(new PointerEventData(EventSystem.current));
+			Get<PointerListener>("RightRoll").OnPointerDown(new PointerEventData(EventSystem.current));
 			World.Frames(6);
-			((IPointerUpHandler)Get<PointerListener>("RightRoll")).OnPointerUp(new PointerEventData(EventSystem.current));
+			Get<PointerListener>("RightRoll").OnPointerUp(new PointerEventData(EventSystem.current));
 		}
 		Assert.Equal(new[] { false, true }, doubles);
 	}
@@ -208,7 +208,7 @@ public class MissionFlowTests
 			{
 				Assert.Equal("2", TextOn("LevelUp", "LevelText"));
 				World.Seconds(1f);
-				((IPointerClickHandler)Object.FindObjectOfType<LevelUpView>().GetComponentInChildren<Button>()).OnPointerClick(new PointerEventData(EventSystem.current));
+				Object.FindObjectOfType<LevelUpView>().GetComponentInChildren<Button>().OnPointerClick(new PointerEventData(EventSystem.current));
 				Assert.DoesNotContain("LevelUp", OpenScreens());
 				skipped = true;
 			}
@@ -228,7 +228,7 @@ public class MissionFlowTests
 		Tap("Failplane");
 		FlyUntil("MissionSuccess");
 		Assert.NotEqual("158 / 1500", TextOn("MissionSuccess", "ExperienceText"));
-		((IPointerClickHandler)Get<Button>("ButtonSkip")).OnPointerClick(new PointerEventData(EventSystem.current));
+		Get<Button>("ButtonSkip").OnPointerClick(new PointerEventData(EventSystem.current));
 		World.Frames(3);
 		Assert.Equal("158 / 1500", TextOn("MissionSuccess", "ExperienceText"));
 		Assert.Equal(new[] { "Loading", "MissionSelect" }, TapSeeing("MissionSelectButton"));
@@ -302,7 +302,7 @@ public class MissionFlowTests
 	// A tap; returns the screens open over the next two seconds, in the order they opened.
 	static List<string> TapSeeing(string name)
 	{
-		((IPointerClickHandler)Get<Button>(name)).OnPointerClick(new PointerEventData(EventSystem.current));
+		Get<Button>(name).OnPointerClick(new PointerEventData(EventSystem.current));
 		List<string> seen = new List<string>();
 		for (int i = 0; i < 120; i++)
 		{

@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// The start (issue 8): the Boot scene's Main runs the game as the engine would; the player taps buttons by name.
+// The start: the Boot scene's Main runs the game as the engine would; the player taps buttons by name.
 public class StartTests
 {
 	[Fact]
