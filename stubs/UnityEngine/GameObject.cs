@@ -9,7 +9,8 @@ namespace UnityEngine
         // Not Unity's: every GameObject that is not destroyed yet, in creation order.
         private static readonly List<GameObject> s_Live = new List<GameObject>();
 
-        // Not Unity's (for scene and resource loading): while true, new components and activation send no Awake/OnEnable.
+        // Not Unity's (for scene and resource loading): while true, new components and activation send no
+        // Awake/OnEnable.
         internal static bool deferAwake;
 
         private readonly List<Component> m_Components = new List<Component>();
@@ -121,7 +122,7 @@ namespace UnityEngine
             m_Components.Remove(c);
         }
 
-        // Not Unity's (for scene and resource loading): sends Awake (then OnEnable) to every behaviour not yet awoken that is
+        // Not Unity's (for scene loading): sends Awake (then OnEnable) to every behaviour not yet awoken that is
         // active in the hierarchy under the given roots.
         internal static void AwakeAll(IList<GameObject> roots)
         {
