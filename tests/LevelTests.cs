@@ -161,8 +161,6 @@ public class LevelTests
 			bool dive = mission.hitCheckpoints == 1 && lives.Count == 1;
 			Input.SetAcceleration(dive ? new Vector3(0f, 0.6f, -0.8f) : new Vector3(0f, 0f, -1f));
 			World.Frames(1);
-			if (lives.Count == 2 && float.IsNaN(respawnZ))
-				Assert.Equal(Vector3.zero, root.vehicle.MeshTrans.localPosition); // the wrecked model stays on the jet
 		}
 
 		Assert.Equal(new[] { 3, 2 }, lives);

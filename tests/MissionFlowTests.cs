@@ -234,6 +234,22 @@ public class MissionFlowTests
 		Assert.Equal(new[] { "Loading", "MissionSelect" }, TapSeeing("MissionSelectButton"));
 	}
 
+	// Retry after a won run flies the mission again: the jet's model, parked when the run ended, passes no gate of
+	// the new run before it is flown.
+	[Fact]
+	public void Retry_after_a_won_accuracy_run_starts_with_no_gate_passed()
+	{
+		StartMission("{\"playerXP\":2500,\"playerLevel\":3}", 2);
+		Tap("Failplane");
+		FlyUntil("MissionSuccess");
+		Tap("RetryButton");
+		Tap("StartButton");
+		Tap("Failplane");
+		FlyUntil("HUD");
+		Assert.Equal("0", TextOn("HUD", "ScoreText"));
+		Assert.DoesNotContain("MissionSuccess", OpenScreens());
+	}
+
 	[Fact]
 	public void Mission_failure_shows_the_call_sign_and_offers_retry_and_mission_select()
 	{

@@ -695,7 +695,7 @@ namespace RenvaTra.Modules.CysatecGames
                 entity.bLeftRoll = false;
                 entity.bRightRoll = false;
                 entity.inputMode = EInputMode.BOTH;
-                entity.MeshTrans.localPosition = Vector3.zero;
+                entity.MeshTrans.position = Vector3.zero;
                 entity.MeshTrans.rotation = Quaternion.identity;
                 entity.EnableTrailRenderers(false);
             }
